@@ -1,0 +1,9 @@
+using System;
+
+public static class DateTimeExtensions
+{
+    public static string ToHaapiString(this DateTime date)
+    {
+        return date.ToString("yyyy-MM-dd'T'HH:mm:sszzz");
+    }
+}

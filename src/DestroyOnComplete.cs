@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DestroyOnComplete : MonoBehaviour
+{
+	public void Destroy()
+	{
+		Destroy(gameObject);
+	}
+}

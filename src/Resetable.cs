@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class Resetable : MonoBehaviour
+{
+    public abstract void Reset();
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class StaticFirePreview : FirePreview
+{
+    public StaticFirePreview(float duration)
+        : this(DEFAULT_START_WIDTH, DEFAULT_END_WIDTH_FROM, DEFAULT_END_WIDTH_TO, duration, DEFAULT_START_COLOR_FROM, DEFAULT_START_COLOR_TO, DEFAULT_END_COLOR_FROM, DEFAULT_END_COLOR_TO, DEFAULT_WIDTH_CURVE, DEFAULT_COLOR_CURVE, DEFAULT_MAGNITUDE)
+    {
+    }
+
+    public StaticFirePreview(float startWidth, float endWidthFrom, float endWidthTo, float tweenDuration, Color startColorFrom, Color startColorTo, Color endColorFrom, Color endColorTo, AnimationCurve widthCurve, AnimationCurve colorCurve, float magnitude)
+        : base(startWidth, endWidthFrom, endWidthTo, tweenDuration, startColorFrom, startColorTo, endColorFrom, endColorTo, widthCurve, colorCurve, magnitude)
+    {
+    }
+}
