@@ -13,7 +13,6 @@ internal sealed class ServiceHost : MonoBehaviour
 
 	internal ISocialPlatform social;
 	internal GooglePlayGames.PlayGamesPlatform playGames;
-	internal readonly Dictionary<string, float> vcas = new Dictionary<string, float>();
 	internal Action<SA.Common.Models.Result> gameCenterAuth, cloudInit;
 	internal Action<GK_AchievementProgressResult> gameCenterProgress;
 	internal Action<iCloudData> cloudData;

@@ -111,14 +111,7 @@ namespace FMOD.Studio
 
 		public RESULT setVolume(float volume)
 		{
-			ServiceHost.I.vcas[path] = volume;
 			Debug.Log($"[FMOD] VCA {path} volume {volume}");
-			return RESULT.OK;
-		}
-
-		public RESULT getVolume(out float volume, out float finalvolume)
-		{
-			volume = finalvolume = ServiceHost.I.vcas.TryGetValue(path, out float v) ? v : 1f;
 			return RESULT.OK;
 		}
 	}

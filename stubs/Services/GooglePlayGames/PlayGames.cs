@@ -49,7 +49,7 @@ namespace GooglePlayGames
 
 		public void ShowLeaderboardUI(string leaderboardId, LeaderboardTimeSpan span, Action<UIStatus> callback)
 		{
-			Debug.Log($"[GooglePlay] leaderboard UI opened: {leaderboardId} ({span}): " + string.Join(", ", Ranked(leaderboardId, null).Select(s => $"#{s.rank} {s.userID} {s.value}")));
+			Debug.Log($"[GooglePlay] leaderboard UI opened: {leaderboardId} ({span}): " + Listing(Ranked(leaderboardId, null)));
 			if (callback != null)
 				ServiceHost.Later(() => callback(UIStatus.Valid));
 		}
@@ -127,17 +127,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
 		private static string PathOf(string filename, string extension) => ServiceHost.CloudPath("googleplay-" + filename + extension);
 
-		private void Answer(Action answer, Action refused)
-		{
-			ServiceHost.Later(() =>
-			{
-				if (platform.localUser.authenticated)
-					answer();
-				else
-					refused();
-			});
-		}
-
 		private static Metadata Read(string filename)
 		{
 			string description = PathOf(filename, ".description");
@@ -145,15 +134,15 @@ namespace GooglePlayGames.BasicApi.SavedGame
 		}
 
 		public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback) =>
-			Answer(() => callback(SavedGameRequestStatus.Success, Read(filename)), () => callback(SavedGameRequestStatus.AuthenticationError, null));
+			platform.IfSignedIn(() => callback(SavedGameRequestStatus.Success, Read(filename)), () => callback(SavedGameRequestStatus.AuthenticationError, null));
 
-		public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback) => Answer(() =>
+		public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback) => platform.IfSignedIn(() =>
 		{
 			string data = PathOf(metadata.Filename, ".bin");
 			completedCallback(SavedGameRequestStatus.Success, File.Exists(data) ? File.ReadAllBytes(data) : new byte[0]);
 		}, () => completedCallback(SavedGameRequestStatus.AuthenticationError, null));
 
-		public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback) => Answer(() =>
+		public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback) => platform.IfSignedIn(() =>
 		{
 			File.WriteAllBytes(PathOf(metadata.Filename, ".bin"), updatedBinaryData);
 			if (updateForMetadata.description != null)

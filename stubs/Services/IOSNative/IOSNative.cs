@@ -40,7 +40,6 @@ namespace SA.Common.Models
 	{
 		public Error Error { get; }
 		public bool IsSucceeded => Error == null;
-		public bool IsFailed => Error != null;
 		public Result() { }
 		public Result(Error error) => Error = error;
 	}
@@ -71,7 +70,7 @@ public static class GameCenterManager
 		var board = Social.CreateLeaderboard();
 		board.id = leaderboardId;
 		board.LoadScores(success => Debug.Log($"[GameCenter] leaderboard UI opened: {leaderboardId} ({timeSpan}): " +
-			string.Join(", ", Array.ConvertAll(board.scores, s => $"#{s.rank} {s.userID} {s.value}"))));
+			UnityEngine.SocialPlatforms.Local.Listing(board.scores)));
 	}
 }
 

@@ -30,7 +30,6 @@ namespace UnityEngine.SocialPlatforms
 
 	public interface IScore
 	{
-		string leaderboardID { get; set; }
 		long value { get; set; }
 		string userID { get; }
 		int rank { get; }
@@ -83,7 +82,6 @@ namespace UnityEngine.SocialPlatforms
 
 	internal sealed class Score : IScore
 	{
-		public string leaderboardID { get; set; }
 		public long value { get; set; }
 		public string userID { get; set; }
 		public int rank { get; set; }
@@ -137,18 +135,26 @@ namespace UnityEngine.SocialPlatforms
 		internal IEnumerable<IScore> Ranked(string board, string[] users) => (Records().boards.TryGetValue(board, out var entries) ? entries : new Dictionary<string, long>())
 			.Where(e => users == null || users.Contains(e.Key))
 			.OrderByDescending(e => e.Value)
-			.Select((e, i) => (IScore)new Score { leaderboardID = board, userID = e.Key, value = e.Value, rank = i + 1 });
+			.Select((e, i) => (IScore)new Score { userID = e.Key, value = e.Value, rank = i + 1 });
 
-		private void Answer(Action<bool> callback, Action<ServiceRecords> change) => ServiceHost.Later(() =>
+		internal static string Listing(IEnumerable<IScore> scores) => string.Join(", ", scores.Select(s => $"#{s.rank} {s.userID} {s.value}"));
+
+		// On a later frame, the answer when the player is signed in, else the refusal
+		internal void IfSignedIn(Action answer, Action refused) => ServiceHost.Later(() =>
 		{
 			if (user.authenticated)
-			{
-				ServiceRecords records = Records();
-				change(records);
-				Write(records);
-			}
-			callback?.Invoke(user.authenticated);
+				answer();
+			else
+				refused();
 		});
+
+		private void Answer(Action<bool> callback, Action<ServiceRecords> change) => IfSignedIn(() =>
+		{
+			ServiceRecords records = Records();
+			change(records);
+			Write(records);
+			callback?.Invoke(true);
+		}, () => callback?.Invoke(false));
 
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback) => Answer(callback, records =>
 		{

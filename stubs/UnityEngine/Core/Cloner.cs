@@ -11,7 +11,7 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
-		internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			GameObject src = original as GameObject ?? (original as Component)?.go;
 			if (src == null)
@@ -28,11 +28,6 @@ namespace UnityEngine
 				root.objName = src.objName + "(Clone)";
 				foreach (var pair in new List<KeyValuePair<object, object>>(map))
 					if (pair.Key is Component c) CopyFields(c, pair.Value, map);
-				if (parent != null)
-				{
-					if (worldStays && position == null) root.tr.SetParent(parent, true);
-					else root.tr.SetParentRaw(parent);
-				}
 				if (position != null) { root.tr.position = position.Value; root.tr.rotation = rotation.Value; }
 			});
 			return (Object)map[original];

@@ -81,7 +81,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") { return Data.s.TryGetValue(key, out string v) ? v : defaultValue; }
 		public static bool HasKey(string key) { return Data.i.ContainsKey(key) || Data.f.ContainsKey(key) || Data.s.ContainsKey(key); }
 		public static void DeleteKey(string key) { Remove(key); }
-		public static void DeleteAll() { store = new Store(); }
 		public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(Data)); }
 	}
 }

@@ -103,19 +103,10 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		[NonSerialized] bool playing;
-
-		void OnEnable() { playing = true; }
-		void OnDisable() { playing = false; }
-
-		public bool isPlaying { get { return playing; } }
-		public void Play(bool withChildren = true) { Each(withChildren, p => p.playing = true); }
-		public void Stop(bool withChildren = true) { Each(withChildren, p => p.playing = false); }
+		// Nothing is drawn: particles have no state to keep
+		public void Play(bool withChildren = true) { }
+		public void Stop(bool withChildren = true) { }
 		public void Clear(bool withChildren = true) { }
-		void Each(bool withChildren, Action<ParticleSystem> act)
-		{
-			foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }) act(p);
-		}
 	}
 
 	public class Material : Object

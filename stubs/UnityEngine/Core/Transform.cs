@@ -30,25 +30,19 @@ namespace UnityEngine
 			get { return parentTr == null ? m_LocalRotation : parentTr.rotation * m_LocalRotation; }
 			set { m_LocalRotation = parentTr == null ? value : Quaternion.Inverse(parentTr.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 		public Vector3 lossyScale { get { return parentTr == null ? m_LocalScale : Mul(parentTr.lossyScale, m_LocalScale); } }
-		public Vector3 right { get { return rotation * new Vector3(1f, 0f, 0f); } set { rotation = FromTo(new Vector3(1f, 0f, 0f), value); } }
-		public Vector3 up { get { return rotation * new Vector3(0f, 1f, 0f); } set { rotation = FromTo(new Vector3(0f, 1f, 0f), value); } }
+		public Vector3 right { get { return rotation * new Vector3(1f, 0f, 0f); } }
+		public Vector3 up { get { return rotation * new Vector3(0f, 1f, 0f); } }
 
 		static Vector3 Mul(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
-		static Quaternion FromTo(Vector3 from, Vector3 to)
-		{
-			float angle = (Mathf.Atan2(to.y, to.x) - Mathf.Atan2(from.y, from.x)) * Mathf.Rad2Deg;
-			return Quaternion.Euler(0f, 0f, angle);
-		}
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 v = LocalPos + m_LocalRotation * Mul(m_LocalScale, p);
 			return parentTr == null ? v : parentTr.TransformPoint(v);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 v = Quaternion.Inverse(m_LocalRotation) * ((parentTr == null ? p : parentTr.InverseTransformPoint(p)) - LocalPos);
@@ -84,17 +78,6 @@ namespace UnityEngine
 			parentTr?.children.Remove(this);
 			parentTr = p;
 			p?.children.Add(this);
-		}
-
-		public Transform Find(string n)
-		{
-			Transform t = this;
-			foreach (string part in n.Split('/'))
-			{
-				t = t.children.Find(c => c.name == part);
-				if (t == null) return null;
-			}
-			return t;
 		}
 
 		List<Transform> Siblings { get { return parentTr?.children; } }

@@ -9,8 +9,6 @@ namespace UnityEngine
 {
 	public class PhysicsMaterial2D : Object
 	{
-		public PhysicsMaterial2D() { }
-		public PhysicsMaterial2D(string name) { this.name = name; }
 		public float bounciness { get; set; }
 		public float friction { get; set; } = 0.4f;
 	}
