@@ -1,4 +1,4 @@
-// The host's building helpers: objects, UI objects, filled serialized references, animator tables, prefabs.
+// The host's building helpers: objects, UI objects, filled serialized references, animator tables.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -36,17 +36,13 @@ namespace Example
 		}
 
 		// A child object; a child of a UI object is a UI object (RectTransform)
-		public static GameObject Go(string name, Transform parent, params Type[] comps)
-		{
-			var go = parent is RectTransform ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
-			go.transform.SetParent(parent, false);
-			foreach (var t in comps) go.AddComponent(t);
-			return go;
-		}
+		public static GameObject Go(string name, Transform parent, params Type[] comps) =>
+			parent is RectTransform ? Ui(name, parent, comps) : Child(new GameObject(name), parent, comps);
 
-		public static GameObject Ui(string name, Transform parent, params Type[] comps)
+		public static GameObject Ui(string name, Transform parent, params Type[] comps) => Child(new GameObject(name, typeof(RectTransform)), parent, comps);
+
+		static GameObject Child(GameObject go, Transform parent, Type[] comps)
 		{
-			var go = new GameObject(name, typeof(RectTransform));
 			go.transform.SetParent(parent, false);
 			foreach (var t in comps) go.AddComponent(t);
 			return go;
@@ -97,15 +93,6 @@ namespace Example
 					if (nv != null) f.SetValue(c, nv);
 				}
 			return c;
-		}
-
-		// A prefab: an inactive template registered under its resource path
-		public static GameObject Prefab(string path, GameObject go)
-		{
-			go.SetActive(true);
-			Engine.MakePrefab(go);
-			Engine.RegisterResource(path, go);
-			return go;
 		}
 
 		// An animator table from a short text: "state [length][>next|*] [: Method@time ...]" segments, the first one
