@@ -2,17 +2,25 @@ using UnityEngine;
 
 public class Achievment
 {
-	public Achievment(int id, string name, string androidId)
-	{
-		this.id = id;
-		this.name = name;
-		this.androidId = androidId;
-	}
+    #region Constructors
 
-	public int id { get; private set; }
-	public string name { get; private set; }
-	public string androidId { get; private set; }
+    public Achievment(int id, string name, string androidId)
+    {
+        this.id = id;
+        this.name = name;
+        this.androidId = androidId;
+    }
 
-	// The id the platform's achievement service knows
-	public string socialId => Application.platform == RuntimePlatform.Android ? androidId : name;
+    #endregion
+
+    #region Properties
+
+    public int id { get; private set; }
+    public string name { get; private set; }
+    public string androidId { get; private set; }
+
+    // The id the platform's achievement service knows
+    public string socialId => Application.platform == RuntimePlatform.Android ? androidId : name;
+
+    #endregion
 }

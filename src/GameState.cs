@@ -177,7 +177,7 @@ public class GameState
 		musicInstance = FMODUtils.Play(music, false);
 		KPI.LevelStart(level, playerId);
 
-		if (intro && StartAnimation.instance != null)
+		if (intro)
 		{
 			yield return Level.instance.StartCoroutine(StartAnimation.instance.RunAnimation());
 		}
@@ -208,7 +208,7 @@ public class GameState
 			{
 				yield return Level.instance.StartCoroutine(CurrentWave.instance.Next());
 			}
-			if (!infinite && wave < indicators.Length)
+			if (!infinite)
 			{
 				indicators[wave].Current();
 			}
@@ -246,7 +246,7 @@ public class GameState
 
 			player.endWaveInvincible = true;
 			ExplodeFires();
-			if (!infinite && wave < indicators.Length)
+			if (!infinite)
 			{
 				indicators[wave].Complete();
 			}
@@ -274,10 +274,7 @@ public class GameState
 		Resetable[] hud = { Score.instance, Timer.instance, PowerFeedback.instance, Pause.instance, Victory.instance };
 		foreach (Resetable part in hud.SelectMany(root => root.GetComponentsInChildren<Resetable>(true)).Union(Object.FindObjectsOfType<Resetable>()).ToArray())
 		{
-			if (part != null)
-			{
-				part.Reset();
-			}
+			part.Reset();
 		}
 		currentMobs.Clear();
 		currentFires.Clear();
@@ -328,11 +325,7 @@ public class GameState
 		int spawned = 0;
 		foreach (WaveMobData data in GetWave(index))
 		{
-			MobPortal[] usable = portals.Where(portal => portal.flying == data.mob.flying && (portal.unusedForWaves == null || !portal.unusedForWaves.Contains(portalWave))).ToArray();
-			if (usable.Length == 0)
-			{
-				usable = portals;
-			}
+			MobPortal[] usable = portals.Where(portal => portal.flying == data.mob.flying && !portal.unusedForWaves.Contains(portalWave)).ToArray();
 			for (int i = 0; i < data.count; i++)
 			{
 				if (spawned++ > 0)
@@ -352,10 +345,7 @@ public class GameState
 
 	private IEnumerator Hazard(int index)
 	{
-		if (index < warnings.Length)
-		{
-			warnings[index].Warn();
-		}
+		warnings[index].Warn();
 		yield return new WaitForSeconds(SPIKE_WARNING_DELAY);
 		spikes[index].Activate();
 	}

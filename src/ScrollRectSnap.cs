@@ -10,12 +10,12 @@ public class ScrollRectSnap : MonoBehaviour
 
 	public void SetScreenCount(int count)
 	{
-		screenCount = Mathf.Max(1, count);
+		screenCount = count;
 	}
 
 	public void SetTargetH(int index)
 	{
-		target = Mathf.Clamp(index, 0, screenCount - 1);
+		target = index;
 	}
 
 	private void Update()
