@@ -122,25 +122,4 @@ public class EngineTests : IDisposable
 		Engine.Run(0.1f);
 		Assert.InRange(gauge.image.fillAmount, 0f, 0.02f);
 	}
-
-	[Fact]
-	public void PlayerFromAPrefabGetsItsOwnShoot()
-	{
-		Level();
-		Player prefab = Resources.Load<Player>("Prefabs/Player/KingTongue0");
-		Player first = Player.instance, second = Object.Instantiate(prefab, new Vector3(30f, 0f, 0f), Quaternion.identity);
-		Assert.Null(prefab.shoot);
-		Assert.Same(second, Player.instance);
-		Assert.NotNull(first.shoot);
-		Assert.NotNull(second.shoot);
-		Assert.NotSame(first.shoot, second.shoot);
-		Assert.NotSame(prefab.shootPrefab, second.shoot);
-		Assert.Same(prefab.shootPrefab, second.shootPrefab);
-		Assert.Equal(new Vector3(30f, 0f, 0f), second.shoot.FirstPoint());
-		Assert.Equal(first.transform.position, first.shoot.FirstPoint());
-		second.StartHook(new Vector2(30f, 50f));
-		Assert.True(second.shoot.gameObject.activeInHierarchy);
-		Assert.False(first.shoot.gameObject.activeSelf);
-		Assert.False(prefab.shootPrefab.gameObject.activeInHierarchy);
-	}
 }

@@ -234,7 +234,7 @@ public class GameStateTests : IDisposable
 		Assert.False(Player.instance.IsDead());
 
 		// the first spike was armed after its warning; the hero lands on it
-		Transform spike = Level.instance.transform.Find("InfiniteSpike0");
+		Transform spike = Level.instance.GetComponentsInChildren<InfiniteSpike>()[0].transform;
 		Player.instance.transform.position = spike.position + new Vector3(0, 1.5f, 0);
 		Assert.True(RunUntil(() => Player.instance.IsDead(), 1));
 

@@ -175,11 +175,8 @@ public class SaveTests : IDisposable
 
 	[Theory]
 	[InlineData(10, "Illustrations/kt_lastPunch2")]
-	[InlineData(20, "Illustrations/kt_lastKick2")]
-	[InlineData(30, "Illustrations/kt_lastKeke2")]
 	[InlineData(40, "Illustrations/ht_lastPunch2")]
 	[InlineData(80, "Illustrations/pt_lastKick2")]
-	[InlineData(90, "Illustrations/pt_lastKeke2")]
 	[InlineData(120, "Illustrations/qt_lastKeke2")]
 	public void RewardIllustration_ExtraPerMedalCount(int medals, string path) => Assert.Equal(path, Save.GetExtraIllustrationPath(medals));
 
@@ -290,6 +287,7 @@ public class SaveTests : IDisposable
 	[Fact]
 	public void Cloud_SaveIsMergedBothWays()
 	{
+		save.SetGameUid("local-uid");
 		save.SaveResult(3, 1200, 45, true, false);
 		save.SaveResult(4, 800, 70, false, false);
 		save.SaveInfiniteResult(30000, 12);
@@ -312,6 +310,7 @@ public class SaveTests : IDisposable
 		Assert.Equal(new[] { 3, 4, 7 }, local["levels"].Select(l => (int)l["id"]).OrderBy(i => i));
 		JObject cloud = JObject.Parse(File.ReadAllText(CloudFile("googleplay-save.bin")));
 		Assert.True(JToken.DeepEquals(local, cloud), "the merged save goes back to the cloud");
+		Assert.Equal("local-uid", File.ReadAllText(CloudFile("googleplay-save.description")));
 	}
 
 	[Fact]

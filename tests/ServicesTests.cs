@@ -7,7 +7,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Example;
-using FMODUnity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -95,15 +94,6 @@ public class ServicesTests : IDisposable
 			Write("icloud.json", JsonConvert.SerializeObject(new Dictionary<string, string> { ["save"] = save, ["gameUid"] = gameUid }.Where(p => p.Value != null).ToDictionary(p => p.Key, p => p.Value)));
 	}
 
-	private (string save, string gameUid) Cloud(string platform)
-	{
-		string Read(string file) => File.Exists(Path.Combine(dir, file)) ? File.ReadAllText(Path.Combine(dir, file)) : null;
-		if (platform == "Android")
-			return (Read("googleplay-save.bin"), Read("googleplay-save.description"));
-		JObject values = JObject.Parse(Read("icloud.json"));
-		return ((string)values["save"], (string)values["gameUid"]);
-	}
-
 	private static long? Board(string id)
 	{
 		var board = Social.CreateLeaderboard();
@@ -138,34 +128,36 @@ public class ServicesTests : IDisposable
 		Assert.Single(log, line => line.Contains("achievement " + socialId + " 100"));
 	}
 
-	[Theory, InlineData("Android", "LEADERBOARD_ID_SCORE_3", "LEADERBOARD_ID_TIME_3"), InlineData("IPhonePlayer", "score.3", "time.3")]
-	public void LevelScoresAndTimesGoToTheirBoards(string platform, string scoreBoard, string timeBoard)
+	// Android's boards: SaveTests.SubmitQueues_HoldImprovedRecordsOnceUntilTheLeaderboardTakesThem
+	[Fact]
+	public void LevelScoresAndTimesGoToTheirBoardsOnIOS()
 	{
-		Fresh(platform);
+		Fresh("IPhonePlayer");
 		Save.Init();
 		Steps();
 		Save.instance.SaveResult(3, 1234, 42, true, false);
 		Steps();
 		Save.instance.SaveResult(3, 1000, 30, false, false);
 		Steps();
-		Assert.Equal(1234, Board(scoreBoard));
-		Assert.Equal(30, Board(timeBoard));
+		Assert.Equal(1234, Board("score.3"));
+		Assert.Equal(30, Board("time.3"));
 		Assert.Null(Board("score.4"));
 	}
 
-	[Theory, InlineData("Android"), InlineData("IPhonePlayer")]
-	public void CloudAndLocalSavesMergeBothWays(string platform)
+	// Android's saved games: SaveTests.Cloud_SaveIsMergedBothWays
+	[Fact]
+	public void ICloudAndLocalSavesMergeBothWays()
 	{
-		Fresh(platform);
-		PutCloud(platform, SaveJson(1, 2), null);
+		Fresh("IPhonePlayer");
+		PutCloud("IPhonePlayer", SaveJson(1, 2), null);
 		PlayerPrefs.SetString("save", SaveJson(3));
 		PlayerPrefs.SetString("gameUid", "local-uid");
 		Save.Init();
 		Steps(20);
 		Assert.True(Save.instance.HasCompletedLevel(1) && Save.instance.HasCompletedLevel(2) && Save.instance.HasCompletedLevel(3));
-		var (save, gameUid) = Cloud(platform);
-		Assert.Equal(new[] { 1, 2, 3 }, JObject.Parse(save)["levels"].Select(l => (int)l["id"]).OrderBy(id => id));
-		Assert.Equal("local-uid", gameUid);
+		JObject cloud = JObject.Parse(File.ReadAllText(Path.Combine(dir, "icloud.json")));
+		Assert.Equal(new[] { 1, 2, 3 }, JObject.Parse((string)cloud["save"])["levels"].Select(l => (int)l["id"]).OrderBy(id => id));
+		Assert.Equal("local-uid", (string)cloud["gameUid"]);
 	}
 
 	[Theory, InlineData("Android"), InlineData("IPhonePlayer")]
@@ -298,13 +290,14 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void AnAdShowsOnlyOnceItsTimeHasCome()
 	{
-		Fresh(remote: "{\"AdTimer\": 10}");
+		Fresh(remote: "{\"AdTimer\": 10, \"AdIncrement\": 5}");
 		IAP.Init();
 		Steps();
 		var runner = new GameObject("runner").AddComponent<Runner>();
 		Ads.ResetDisplay();
+		Ads.IncrementDisplay(); // an attempt ended without a win: the next ad comes 5 s nearer
 		Assert.False(AdShown(runner));
-		Engine.Run(8);
+		Engine.Run(2.5f);
 		Assert.True(AdShown(runner));
 		Assert.False(Advertisement.isShowing);
 		Assert.False(AdShown(runner));
@@ -345,11 +338,8 @@ public class ServicesTests : IDisposable
 		Assert.Equal(30, Settings.AdTimer);
 	}
 
-	private static float Volume(string vca)
-	{
-		RuntimeManager.GetVCA(vca).getVolume(out float volume, out _);
-		return volume;
-	}
+	// The last volume FMOD printed for that VCA
+	private float Volume(string vca) => float.Parse(log.Last(line => line.StartsWith("[FMOD] VCA " + vca + " ")).Split(' ').Last());
 
 	[Fact]
 	public void TheMusicToggleReachesItsVcaAndSurvivesARestart()
@@ -363,6 +353,7 @@ public class ServicesTests : IDisposable
 		Assert.Same(button.GetComponent<SoundButton>().offSprite, button.GetComponent<Image>().sprite);
 		Save.LazySerialize();
 		Restart();
+		log.Clear();
 		Save.Init();
 		Assert.Equal(0f, Volume("vca:/music"));
 	}
