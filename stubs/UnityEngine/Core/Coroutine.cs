@@ -27,7 +27,6 @@ namespace UnityEngine
 
 	public class YieldInstruction { }
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	public sealed class WaitForSeconds : YieldInstruction
 	{
@@ -67,10 +66,9 @@ namespace UnityEngine
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; Routine = routine; }
 
-		internal bool Ready(bool endOfFrame)
+		internal bool Ready()
 		{
-			if (wait is WaitForEndOfFrame) return endOfFrame;
-			if (endOfFrame || steppedFrame == Time.frameCount) return false;
+			if (steppedFrame == Time.frameCount) return false;
 			switch (wait)
 			{
 				case WaitForSeconds _: return Time.time >= resumeAt;

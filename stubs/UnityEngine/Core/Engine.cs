@@ -107,12 +107,11 @@ namespace UnityEngine
 			}
 			RunStarts();
 			Broadcast("Update");
-			ResumeCoroutines(false);
+			ResumeCoroutines();
 			AfterUpdate?.Invoke();
 			Broadcast("LateUpdate");
 			BeforeGUI?.Invoke();
 			Broadcast("OnGUI");
-			ResumeCoroutines(true);
 			foreach (var d in delayedDestroys.ToArray())
 				if (d.at <= Time.time) { delayedDestroys.Remove(d); Object.Destroy(d.obj); }
 			while (destroyQueue.Count > 0)
@@ -161,10 +160,10 @@ namespace UnityEngine
 				if (c.live && c.started && !c.destroyed && c is Behaviour) Call(c, message, null, false);
 		}
 
-		static void ResumeCoroutines(bool endOfFrame)
+		static void ResumeCoroutines()
 		{
 			foreach (Coroutine co in coroutines.ToArray())
-				if (!co.done && co.Ready(endOfFrame)) co.Step();
+				if (!co.done && co.Ready()) co.Step();
 		}
 
 		internal static void RefreshTree(GameObject go)

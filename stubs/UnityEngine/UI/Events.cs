@@ -1,40 +1,23 @@
-// Stand-in for UnityEngine.Events (outside code): UnityAction, UnityEvent and UnityEvent<T0> with run-time listeners.
+// Stand-in for UnityEngine.Events (outside code): UnityAction and UnityEvent with run-time listeners.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
 
 	// Listeners added by code are not serialized, so a clone starts with none, as in Unity.
 	[Serializable]
-	public abstract class UnityEventBase
+	public class UnityEvent
 	{
-		[NonSerialized] private List<Delegate> listeners;
+		[NonSerialized] private List<UnityAction> listeners;
 
-		protected List<Delegate> Listeners => listeners ??= new List<Delegate>();
+		public void AddListener(UnityAction call) => (listeners ??= new List<UnityAction>()).Add(call);
 
-		protected void Call(Action<Delegate> call)
+		public void Invoke()
 		{
-			foreach (var listener in Listeners.ToArray())
-				call(listener);
+			foreach (UnityAction listener in listeners?.ToArray() ?? new UnityAction[0])
+				listener();
 		}
-	}
-
-	[Serializable]
-	public class UnityEvent : UnityEventBase
-	{
-		public void AddListener(UnityAction call) => Listeners.Add(call);
-		public void RemoveListener(UnityAction call) => Listeners.Remove(call);
-		public void Invoke() => Call(d => ((UnityAction)d)());
-	}
-
-	[Serializable]
-	public class UnityEvent<T0> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0> call) => Listeners.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => Listeners.Remove(call);
-		public void Invoke(T0 arg0) => Call(d => ((UnityAction<T0>)d)(arg0));
 	}
 }
