@@ -160,6 +160,8 @@ public class GameState
 		}
 
 		ResetLevel();
+		// Every run is played with Haapi paused, a replay from the victory screen too (its screen has just stopped)
+		Haapi.Pause();
 		yield return null;
 		Player player = Player.instance;
 

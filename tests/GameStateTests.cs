@@ -42,6 +42,8 @@ public class GameStateTests : IDisposable
 
 	private static GameState game => GameState.instance;
 
+	private static bool HaapiPaused => (bool)typeof(Haapi).GetField("paused", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
 	private static void Load(int level, Action<Level> setup = null)
 	{
 		SceneManager.LoadScene("level" + level);
@@ -245,10 +247,11 @@ public class GameStateTests : IDisposable
 		Assert.Equal(3, Save.instance.GetInfiniteHighestWave());
 		Assert.Equal(900, Save.instance.GetInfiniteHighscore());
 
-		// the results hide the HUD; a retry from there starts a new run with it
-		Assert.True(RunUntil(() => !Score.instance.gameObject.activeSelf, 3));
+		// the results hide the HUD and let Haapi send; a retry from there starts a new run with it, Haapi paused
+		Assert.True(RunUntil(() => !Score.instance.gameObject.activeSelf && !HaapiPaused, 3));
 		Assert.True(Engine.PressButton(Victory.instance.retryButton));
 		Assert.True(RunUntil(() => Score.instance.gameObject.activeSelf, 1));
+		Assert.True(HaapiPaused);
 		Assert.False(Victory.instance.gameObject.activeSelf);
 		Assert.Equal("0", Score.instance.total.text);
 		Assert.True(RunUntil(() => game.currentMobs.Count == 1, 10));
