@@ -89,8 +89,9 @@ public static class Haapi
 		if (queue.Count == 0)
 			return;
 		int count = queue.Count;
-		string body = "{\"game_uid\":" + JsonConvert.ToString(Save.instance.GetGameUid()) + ",\"events\":[" + string.Join(",", queue) + "]}";
-		pending = new HTTPRequest(Url("events"), HTTPMethods.Post, (request, response) => OnEventsSent(request, response, count));
+		string gameUid = Save.instance.GetGameUid();
+		string body = "{\"game_uid\":" + JsonConvert.ToString(gameUid) + ",\"events\":[" + string.Join(",", queue) + "]}";
+		pending = new HTTPRequest(Url("events"), HTTPMethods.Post, (request, response) => OnEventsSent(request, response, count, gameUid));
 		pending.FormUsage = HTTPFormUsage.RawJSon;
 		pending.RawData = Encoding.UTF8.GetBytes(body);
 		pending.Send();
@@ -107,10 +108,12 @@ public static class Haapi
 			return;
 		}
 		Save.instance.SetGameUid((string)JObject.Parse(response.DataAsText)["game_uid"]);
+		// The cloud's id, if it came first, replaces the ghost (deleted); else the cloud gets this id
+		Save.instance.SynchronizeICloudGameUid();
 		Flush();
 	}
 
-	private static void OnEventsSent(HTTPRequest request, HTTPResponse response, int count)
+	private static void OnEventsSent(HTTPRequest request, HTTPResponse response, int count, string gameUid)
 	{
 		if (request != pending)
 			return;
@@ -122,6 +125,14 @@ public static class Haapi
 				Debug.Log("Haapi: events refused: " + string.Join(",", queue.GetRange(0, count)));
 			queue.RemoveRange(0, count);
 			needSerialize = true;
+			Flush();
+		}
+		// The server no longer knows the game id (a deleted ghost): the events go again with a new ghost's
+		else if (request.State == HTTPRequestStates.Finished && response.StatusCode == 410)
+		{
+			Debug.Log("Haapi: game id refused: " + gameUid);
+			if (gameUid == Save.instance.GetGameUid())
+				Save.instance.DeleteGameUid();
 			Flush();
 		}
 		else

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -10,11 +11,13 @@ public class HaapiTests : IDisposable
 {
 	readonly AnalyticsServer server = new AnalyticsServer();
 	readonly string prefs = Path.GetTempFileName(), remote = Path.GetTempFileName();
-	readonly string previousPrefs = Environment.GetEnvironmentVariable("KT_PREFS");
+	readonly string previousPrefs = Environment.GetEnvironmentVariable("KT_PREFS"), previousCloud = Environment.GetEnvironmentVariable("KT_CLOUD_DIR");
+	readonly string cloud = Directory.CreateTempSubdirectory().FullName;
 
 	public HaapiTests()
 	{
 		Environment.SetEnvironmentVariable("KT_PREFS", prefs);
+		Environment.SetEnvironmentVariable("KT_CLOUD_DIR", cloud);
 		File.Delete(prefs);
 		server.Start();
 		Restart();
@@ -25,20 +28,24 @@ public class HaapiTests : IDisposable
 		server.Stop();
 		Environment.SetEnvironmentVariable("KT_REMOTE_SETTINGS", null);
 		Environment.SetEnvironmentVariable("KT_PREFS", previousPrefs);
+		Environment.SetEnvironmentVariable("KT_CLOUD_DIR", previousCloud);
 		File.Delete(prefs);
+		Directory.Delete(cloud, true);
 		File.Delete(remote);
 	}
 
-	// As at the game's start: PlayerPrefs read back from their file, remote settings point at the server
-	// (read before Haapi.Init here, so that no request goes to the previous test's server)
+	// As at the game's start (KingTongueMain): a new Save from the PlayerPrefs file and the cloud, Haapi while
+	// no remote setting is read yet, then the settings that point at the server
 	void Restart()
 	{
 		Engine.Reset();
+		typeof(Save).GetField("s_intance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(Settings).GetProperty("HaapiUrl").SetValue(null, null);
 		File.WriteAllText(remote, "{\"HaapiUrl\":\"" + server.Url + "\"}");
 		Environment.SetEnvironmentVariable("KT_REMOTE_SETTINGS", remote);
 		Save.Init();
-		Settings.Init();
 		Haapi.Init();
+		Settings.Init();
 	}
 
 	// Frames on simulated time, while the requests travel on real time
@@ -118,8 +125,9 @@ public class HaapiTests : IDisposable
 		KPI.LevelWin(3, 0, 1200, 45, true, false, 7);
 		Haapi.LazySerialize();
 		Restart();
-		Until(() => server.Events.Count == 2);
-		Assert.Equal(new[] { 307, 311 }, Codes());
+		KPI.ClickStart();
+		Until(() => server.Events.Count == 3);
+		Assert.Equal(new[] { 307, 311, 308 }, Codes());
 		Assert.True((bool)server.Events[1]["data"]["time_medal_obtained"]);
 		Assert.Equal(1200, (int)server.Events[1]["data"]["score"]);
 
@@ -127,8 +135,8 @@ public class HaapiTests : IDisposable
 		Haapi.LazySerialize();
 		Restart();
 		KPI.ClickStart();
-		Until(() => server.Events.Count == 3);
-		Assert.Equal(new[] { 307, 311, 308 }, Codes());
+		Until(() => server.Events.Count == 4);
+		Assert.Equal(new[] { 307, 311, 308, 308 }, Codes());
 	}
 
 	[Fact]
@@ -155,5 +163,39 @@ public class HaapiTests : IDisposable
 		KPI.PowerUsage(1, 4);
 		Until(() => server.Events.Count == 4);
 		Assert.Equal(new[] { 318, 317, 313, 314 }, Codes());
+	}
+
+	string CloudId() => File.ReadAllText(Path.Combine(cloud, "googleplay-save.description"));
+
+	// A first start on a device whose cloud save carries another device's id takes that id and deletes its ghost
+	[Fact]
+	public void AFirstStartTakesTheCloudsIdAndLeavesNoGhost()
+	{
+		File.WriteAllText(Path.Combine(cloud, "googleplay-save.description"), "cloud-uid");
+		Frames(10); // the cloud answers before the ghost is asked for
+		KPI.ClickStart();
+		Until(() => server.Deleted.Count == 1 && server.Events.Count == 1);
+		Assert.Equal("cloud-uid", Save.instance.GetGameUid());
+		Assert.Equal(server.Ghosts, server.Deleted);
+		Assert.Equal("cloud-uid", (string)server.Events[0]["game_uid"]);
+	}
+
+	// Another device deleted this game's id: the refused events go again with a new ghost, which the cloud save then carries
+	[Fact]
+	public void ARefusedIdGivesWayToANewGhost()
+	{
+		KPI.ClickStart();
+		Until(() => server.Events.Count == 1);
+		Assert.Equal(server.Ghosts[0], CloudId());
+		Restart();
+		Frames(10);
+		Haapi.DeleteGhost(server.Ghosts[0]);
+		Until(() => server.Deleted.Count == 1);
+		KPI.ClickLevelMenu();
+		Until(() => server.Events.Count == 2);
+		Assert.Equal(2, server.Ghosts.Count);
+		Assert.Equal(server.Ghosts[1], Save.instance.GetGameUid());
+		Assert.Equal(server.Ghosts[1], (string)server.Events[1]["game_uid"]);
+		Assert.Equal(server.Ghosts[1], CloudId());
 	}
 }

@@ -12,6 +12,7 @@ using Newtonsoft.Json.Linq;
 public class AnalyticsServer
 {
 	HttpListener listener;
+	bool down;
 
 	public readonly List<string> Ghosts = new List<string>();
 	public readonly List<string> Deleted = new List<string>();
@@ -23,8 +24,13 @@ public class AnalyticsServer
 	public int Port { get; private set; }
 	public string Url => "http://127.0.0.1:" + Port + "/";
 
+	// Once stopped, a server started again answers on the port it kept
 	public void Start(int port = 0)
 	{
+		lock (this)
+			down = false;
+		if (listener != null)
+			return;
 		if (port == 0)
 		{
 			var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -35,16 +41,24 @@ public class AnalyticsServer
 		Port = port;
 		listener = new HttpListener();
 		listener.Prefixes.Add(Url);
-		listener.Start();
+		try { listener.Start(); }
+		catch (HttpListenerException)
+		{
+			// Another run of the host (another device) serves this port: one server for all devices
+			Console.WriteLine("[AnalyticsServer] " + Url + " is served by another run");
+			return;
+		}
 		HttpListener listening = listener;
 		Task.Run(() => Serve(listening));
 		Console.WriteLine("[AnalyticsServer] listening on " + Url);
 	}
 
+	// A stopped server answers 503 to all that reaches it: it keeps its port, as closing the listener
+	// would answer an empty 200 to the requests it has not answered yet
 	public void Stop()
 	{
-		listener?.Close();
-		listener = null;
+		lock (this)
+			down = true;
 	}
 
 	async Task Serve(HttpListener listening)
@@ -55,7 +69,7 @@ public class AnalyticsServer
 			try { context = await listening.GetContextAsync(); }
 			catch (Exception) { return; }
 			try { Answer(context); }
-			catch (HttpListenerException) { } // stopped while answering
+			catch (HttpListenerException) { } // the client left before its answer
 		}
 	}
 
@@ -69,7 +83,9 @@ public class AnalyticsServer
 		{
 			lock (this)
 			{
-				if (method == "POST" && path == "/ghosts")
+				if (down)
+					status = 503;
+				else if (method == "POST" && path == "/ghosts")
 				{
 					string uid = Guid.NewGuid().ToString("N");
 					Ghosts.Add(uid);
@@ -79,11 +95,21 @@ public class AnalyticsServer
 				else if (method == "POST" && path == "/events")
 				{
 					JObject batch = JsonConvert.DeserializeObject<JObject>(body, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
-					foreach (JObject gameEvent in (JArray)batch["events"])
+					// The id of a deleted ghost is gone; ids from before this server's run are taken as known
+					if (Deleted.Contains((string)batch["game_uid"]))
 					{
-						gameEvent["game_uid"] = batch["game_uid"];
-						Events.Add(gameEvent);
-						Console.WriteLine("[AnalyticsServer] event " + EventName((int)gameEvent["code"]) + " (" + gameEvent["code"] + ") from " + batch["game_uid"] + " at " + gameEvent["date"] + " " + gameEvent["data"].ToString(Formatting.None));
+						status = 410;
+						answer = "{\"error\":\"unknown game_uid\"}";
+						Console.WriteLine("[AnalyticsServer] refused events of deleted game_uid " + batch["game_uid"]);
+					}
+					else
+					{
+						foreach (JObject gameEvent in (JArray)batch["events"])
+						{
+							gameEvent["game_uid"] = batch["game_uid"];
+							Events.Add(gameEvent);
+							Console.WriteLine("[AnalyticsServer] event " + EventName((int)gameEvent["code"]) + " (" + gameEvent["code"] + ") from " + batch["game_uid"] + " at " + gameEvent["date"] + " " + gameEvent["data"].ToString(Formatting.None));
+						}
 					}
 				}
 				else if (method == "DELETE" && path.StartsWith("/ghosts/"))
