@@ -60,7 +60,7 @@ namespace BestHTTP
 					message.Content.Headers.ContentType = new MediaTypeHeaderValue(FormUsage == HTTPFormUsage.RawJSon ? "application/json" : "application/octet-stream");
 				}
 				using (HttpResponseMessage response = await client.SendAsync(message).ConfigureAwait(false))
-					Response = new HTTPResponse((int)response.StatusCode, response.ReasonPhrase, await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false));
+					Response = new HTTPResponse((int)response.StatusCode, await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false));
 				state = HTTPRequestStates.Finished;
 			}
 			catch (Exception e)
@@ -85,15 +85,13 @@ namespace BestHTTP
 
 	public class HTTPResponse
 	{
-		public HTTPResponse(int statusCode, string message, byte[] data)
+		public HTTPResponse(int statusCode, byte[] data)
 		{
 			StatusCode = statusCode;
-			Message = message;
 			Data = data;
 		}
 
 		public int StatusCode { get; private set; }
-		public string Message { get; private set; }
 		public byte[] Data { get; private set; }
 		public bool IsSuccess => StatusCode >= 200 && StatusCode < 300;
 		public string DataAsText => Data == null ? null : Encoding.UTF8.GetString(Data);
