@@ -17,7 +17,7 @@ namespace Example
 		// Animator tables: what the flows wait on (design.md lists the events)
 		const string LoadingAnim = "idle; display .6>shown: PlayLoadingPannelClose@0 Complete@.6; shown; hide .6>idle: PlayLoadingPannelOpen@0 Complete@.6; !Display>display; !Hide>hide";
 		const string PlayerAnim = "apparition .6>idle: ApparitionComplete@.5; idle; move .4*: FootStep@.2; shoot .2>idle; hitwall .2>idle; punch .3>idle: StartPunch@0 EndPunch@.25; death;"
-			+ " last .1>idle: StartPunch@0 EndPunch@.06; +Moving>move<idle; -Moving>idle<move; !Shoot>shoot; !HitWall>hitwall; !Punch>punch; !PunchKill>punch; !Death>death"
+			+ " last .1>idle: StartPunch@0 EndPunch@.06; +Moving>move<idle; -Moving>idle<move; !Shoot>shoot; !HitWall>hitwall<idle; !HitWall>hitwall<move; !HitWall>hitwall<shoot; !Punch>punch; !PunchKill>punch; !Death>death"
 			+ "; !LastKick1>last; !LastKick2>last; !LastPunch1>last; !LastPunch2>last; !LastKeke1>last; !LastKeke2>last";
 		const string MobAnim = "apparition .8>idle; idle; run .5*; fire 1.2>idle: Fire@.7 FireComplete@1.1; projectile; +Fire>fire<idle; +Fire>fire<run; -Fire>idle<fire; +Run>run<idle; -Run>idle<run; !Projectile>projectile";
 		const string FireAnim = "fly; warn 1*; boom .3: Kill@.3; !Boom>boom; !warning>warn<fly";

@@ -112,6 +112,16 @@ public class GameStateTests : IDisposable
 	}
 
 	[Fact]
+	public void TheLastPunchPlaysOutThoughTheHeroHitsAWallAndTheNextWaveComes()
+	{
+		Load(2);
+		Assert.True(RunUntil(() => game.currentMobs.Count == 1, 10));
+		Player.instance.Punch(0f);
+		KillAll();
+		Assert.True(RunUntil(() => game.currentMobs.Count > 0, 10, () => Player.instance.GetComponentInChildren<Animator>().SetTrigger("HitWall")));
+	}
+
+	[Fact]
 	public void PauseThenRetryStartsTheLevelAgain()
 	{
 		Load(2);
