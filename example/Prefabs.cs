@@ -181,7 +181,7 @@ namespace Example
 
 		static T Fire<T>(string name, float gravity, float startSpeed, float speed, bool trigger) where T : Fire
 		{
-			var go = B.Root(name, typeof(SpriteRenderer)).Layer("Projectile");
+			var go = B.Root(name, typeof(SpriteRenderer)).Layer("Fire");
 			var rb = go.AddComponent<Rigidbody2D>();
 			rb.gravityScale = gravity;
 			rb.mass = 0.2f;

@@ -113,7 +113,7 @@ namespace Example
 		{
 			// The project's physics settings: gravity, and pieces of bananas that only bounce on the map
 			Physics2D.gravity = new Vector2(0f, -30f);
-			foreach (var other in new[] { "Player", "Mob", "Projectile", "Pieces", "Portal", "TriggerBumper" })
+			foreach (var other in new[] { "Player", "Mob", "Projectile", "Pieces", "Portal", "TriggerBumper", "Fire" })
 				Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Pieces"), LayerMask.NameToLayer(other), true);
 			var root = B.Root("Level");
 			var level = root.AddComponent<Level>();

@@ -1,5 +1,5 @@
 // The 2D physics as the game meets it, in the host's level 2 before its first wave comes out, with the few boxes,
-// bananas, bumper and portals each test puts in: the tongue hooks a box and wraps round a corner, the hero punches or
+// bananas, bumper and portals each test puts in: the tongue hooks a box, not a shot on its way, and wraps round a corner, the hero punches or
 // smashes bananas, a punched banana breaks on a wall or breaks another, a fire blows up on a wall, a bumper throws
 // the hero back, a portal sends it out of its twin and back, a shot kills the hero whose remains (now on the Pieces
 // layer) go through bananas.
@@ -73,6 +73,16 @@ public class PhysicsTests
 		Assert.True(Until(() => Shoot.instance.IsConnectedTo(box.transform), 0.5f));
 		Assert.True(Near(Shoot.instance.transform.position, 0f, 48f), "hooked at " + Shoot.instance.transform.position);
 		Assert.True(Until(() => Player.instance.r2D.velocity.y > 20f, 0.3f), "the rope pulls the hero up");
+	}
+
+	[Fact]
+	public void TheTongueGoesPastAShot()
+	{
+		Level();
+		GameObject box = Box(0f, 50f, 20f, 4f);
+		Object.Instantiate(Resources.Load<Mine>("Prefabs/Fire/Mine"), At(0f, 30f), Quaternion.identity);
+		Player.instance.StartHook(At(0f, 50f));
+		Assert.True(Until(() => Shoot.instance.IsConnectedTo(box.transform), 0.5f));
 	}
 
 	[Fact]

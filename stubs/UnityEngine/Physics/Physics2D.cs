@@ -11,7 +11,7 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
-			"Map", "Mob", "Player", "Projectile", "Portal", "TriggerBumper", "Pieces" };
+			"Map", "Mob", "Player", "Projectile", "Portal", "TriggerBumper", "Pieces", "Fire" };
 
 		public static int NameToLayer(string layerName) { return layerName == null ? -1 : Array.IndexOf(names, layerName); }
 		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] ?? "" : ""; }
