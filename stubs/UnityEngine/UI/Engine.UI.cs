@@ -8,7 +8,7 @@ namespace UnityEngine
 	public static partial class Engine
 	{
 		// Labels of the GUI controls drawn in the last OnGUI pass, in order (raw text, rich-text tags included).
-		public static IReadOnlyList<string> GUILabels => GUI.lastDrawn;
+		public static IReadOnlyList<string> GUILabels => GUI.drawn;
 
 		// In the next OnGUI pass, the first control with this label (raw or with tags stripped) is used:
 		// a Button/RepeatButton returns true, a Toggle flips, a Toolbar selects it; GUI.changed is set.
@@ -16,7 +16,7 @@ namespace UnityEngine
 		public static bool PressGUI(string label)
 		{
 			GUI.pending = label;
-			foreach (var drawn in GUI.lastDrawn)
+			foreach (var drawn in GUI.drawn)
 				if (GUI.Matches(drawn, label))
 					return true;
 			return false;

@@ -45,19 +45,18 @@ namespace UnityEngine
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static GUISkin skin = new GUISkin();
 
-		internal static List<string> drawn = new List<string>(), lastDrawn = new List<string>();
+		internal static List<string> drawn = new List<string>();
 		internal static string pending;
 		private static string pressing;
 
 		static GUI()
 		{
 			Engine.BeforeGUI += BeginPass;
-			Engine.Resetting += () => { drawn.Clear(); lastDrawn.Clear(); pending = pressing = null; };
+			Engine.Resetting += () => { drawn.Clear(); pending = pressing = null; };
 		}
 
 		private static void BeginPass()
 		{
-			lastDrawn = drawn;
 			drawn = new List<string>();
 			pressing = pending;
 			pending = null;
