@@ -34,6 +34,7 @@ namespace Example
 				if (line == "quit") break;
 				try { Command(line); }
 				catch (Exception e) { Console.WriteLine("! " + e); }
+				if (Engine.HasQuit) break;
 			}
 			server?.Stop();
 		}

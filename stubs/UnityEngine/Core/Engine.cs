@@ -25,6 +25,9 @@ namespace UnityEngine
 		static float fixedAccumulator;
 		internal static string activeScene = "";
 
+		// Set by Application.Quit: the frame ends, PlayerPrefs are written, and no frame runs after it; the host's run ends.
+		public static bool HasQuit { get; internal set; }
+
 		internal static event Action<float> PhysicsStep;
 		internal static event Action AfterUpdate;
 		internal static event Action BeforeGUI;
@@ -87,6 +90,7 @@ namespace UnityEngine
 
 		public static void Step()
 		{
+			if (HasQuit) return;
 			Input.current = Input.next;
 			Input.next = new Input.State { mousePosition = Input.current.mousePosition };
 			float dt = 1f / FrameRate;
@@ -131,6 +135,7 @@ namespace UnityEngine
 			components.RemoveAll(c => c.destroyed);
 			Input.current = new Input.State { mousePosition = Input.current.mousePosition };
 			EventSystem.current.currentSelectedGameObject = null;
+			if (HasQuit) PlayerPrefs.Save();
 		}
 
 		public static void Reset()
@@ -139,7 +144,7 @@ namespace UnityEngine
 				if (!go.destroyed && go.tr.parentTr == null) DestroyNow(go);
 			objects.Clear(); components.Clear(); coroutines.Clear(); destroyQueue.Clear(); delayedDestroys.Clear();
 			pending.Clear(); scenes.Clear(); resources.Clear(); loads.Clear();
-			deferDepth = 0; fixedAccumulator = 0f; activeScene = "";
+			deferDepth = 0; fixedAccumulator = 0f; activeScene = ""; HasQuit = false;
 			Time.Reset();
 			Input.current = new Input.State(); Input.next = new Input.State();
 			EventSystem.current.currentSelectedGameObject = null;

@@ -24,7 +24,7 @@ namespace UnityEngine
 		public static bool genuine { get { return true; } }
 		public static bool genuineCheckAvailable { get { return true; } }
 		public static void OpenURL(string url) { Console.WriteLine("[Application] OpenURL " + url); }
-		public static void Quit() { Console.WriteLine("[Application] Quit"); }
+		public static void Quit() { Console.WriteLine("[Application] Quit"); Engine.HasQuit = true; }
 		internal static void Log(string message, string stack, LogType type) { logMessageReceived?.Invoke(message, stack, type); }
 	}
 
