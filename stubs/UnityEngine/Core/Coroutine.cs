@@ -27,7 +27,6 @@ namespace UnityEngine
 
 	public class YieldInstruction { }
 
-
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal readonly float seconds;
