@@ -14,7 +14,7 @@ namespace Example
 
 		public static readonly string[] Types = { "Bananazooka", "Bananagrenade", "Bananapichon", "Bananaballon", "Bananacopter", "Banazai", "Superbanana", "BananaDino", "Bananabunker" };
 
-		// Animator tables: what the flows wait on (design.md lists the events)
+		// Animator tables: what the flows wait on (the animation events the scripts in src/ name)
 		const string LoadingAnim = "idle; display .6>shown: PlayLoadingPannelClose@0 Complete@.6; shown; hide .6>idle: PlayLoadingPannelOpen@0 Complete@.6; !Display>display; !Hide>hide";
 		const string PlayerAnim = "apparition .6>idle: ApparitionComplete@.5; idle; move .4*: FootStep@.2; shoot .2>idle; hitwall .2>idle; punch .3>idle: StartPunch@0 EndPunch@.25; death;"
 			+ " last .1>idle: StartPunch@0 EndPunch@.06; +Moving>move<idle; -Moving>idle<move; !Shoot>shoot; !HitWall>hitwall<idle; !HitWall>hitwall<move; !HitWall>hitwall<shoot; !Punch>punch; !PunchKill>punch; !Death>death"

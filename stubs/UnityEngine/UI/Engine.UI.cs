@@ -32,14 +32,5 @@ namespace UnityEngine
 			button.onClick.Invoke();
 			return true;
 		}
-
-		// The active button whose GameObject has this name.
-		public static Button FindButton(string name)
-		{
-			foreach (var button in Object.FindObjectsOfType<Button>())
-				if (button.gameObject.activeInHierarchy && button.name == name)
-					return button;
-			return null;
-		}
 	}
 }

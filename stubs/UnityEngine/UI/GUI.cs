@@ -79,7 +79,6 @@ namespace UnityEngine
 		}
 
 		public static void Label(Rect position, string text) => drawn.Add(text);
-		public static bool Button(Rect position, string text) => Draw(text);
 		public static void DragWindow(Rect position) { }
 	}
 
