@@ -1,22 +1,19 @@
 // The engine stand-in as the game's own flows meet it: loading screens, pause, timer, power gauge, prefab clones.
 using System;
-using System.IO;
 using System.Linq;
 using Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static TestRun;
 using Object = UnityEngine.Object;
 
 public class EngineTests : IDisposable
 {
-	private readonly string previousPrefs = Environment.GetEnvironmentVariable("KT_PREFS");
-	private readonly string prefs = Path.Combine(Path.GetTempPath(), "kt-engine-tests-" + Guid.NewGuid().ToString("N") + ".json");
-
 	public EngineTests()
 	{
-		Environment.SetEnvironmentVariable("KT_PREFS", prefs);
+		NewDevice();
 		Engine.Reset();
 		Scenes.RegisterAll();
 	}
@@ -24,21 +21,13 @@ public class EngineTests : IDisposable
 	public void Dispose()
 	{
 		Engine.Reset();
-		Environment.SetEnvironmentVariable("KT_PREFS", previousPrefs);
-		File.Delete(prefs);
-	}
-
-	private static bool Until(Func<bool> done, float seconds)
-	{
-		for (float t = 0f; t < seconds && !done(); t += 1f / 60f) Engine.Step();
-		return done();
 	}
 
 	// Level 2 (no tutorial) once its hero and gauges are set up.
 	private static void Level()
 	{
 		SceneManager.LoadScene("level2");
-		Assert.True(Until(() => Timer.instance != null && Timer.instance.isActiveAndEnabled && Time.timeScale == 1f, 3f), "the level starts");
+		Assert.True(RunUntil(() => Timer.instance != null && Timer.instance.isActiveAndEnabled && Time.timeScale == 1f, 3f), "the level starts");
 	}
 
 	[Fact]
@@ -52,10 +41,10 @@ public class EngineTests : IDisposable
 		SingleLoadingScreen panel = new[] { screen.ktLoadingScreen, screen.kbLoadingScreen }.Single(s => s.gameObject.activeSelf);
 		Engine.Run(0.3f);
 		Assert.Equal("Main", SceneManager.GetActiveScene().name);
-		Assert.True(Until(() => SceneManager.GetActiveScene().name == "Credits", 2f), "the scene loads once the panel is shown");
+		Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Credits", 2f), "the scene loads once the panel is shown");
 		Assert.True(screen.loading);
 		Assert.True(panel.gameObject.activeSelf);
-		Assert.True(Until(() => !screen.loading, 3f), "the panel hides and the load ends");
+		Assert.True(RunUntil(() => !screen.loading, 3f), "the panel hides and the load ends");
 		Assert.False(panel.gameObject.activeSelf);
 		Assert.Same(screen, LoadingScreen.instance);
 		Assert.NotNull(Object.FindObjectOfType<Credits>());
@@ -115,7 +104,7 @@ public class EngineTests : IDisposable
 		Engine.SetTouchCount(2);
 		Engine.Step();
 		Assert.InRange(gauge.image.fillAmount, 0.3f, 0.7f);
-		Assert.True(Until(() => gauge.image.fillAmount == 1f, cooldown), "the gauge fills");
+		Assert.True(RunUntil(() => gauge.image.fillAmount == 1f, cooldown), "the gauge fills");
 		Engine.Run(0.5f);
 		Assert.Equal(1f, gauge.image.fillAmount);
 		Engine.SetTouchCount(2);

@@ -1,11 +1,11 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestRun;
 using Object = UnityEngine.Object;
 
 // The level flow that Level starts, through the host's level scenes (Example.Scenes): bananas are killed by
@@ -13,15 +13,9 @@ using Object = UnityEngine.Object;
 // or a spike calls it). Each test is a fresh save in its own PlayerPrefs file and cloud folder.
 public class GameStateTests : IDisposable
 {
-	private readonly string dir = Path.Combine(Path.GetTempPath(), "kt-gamestate-tests-" + Guid.NewGuid().ToString("N"));
-	private readonly string previousPrefs = Environment.GetEnvironmentVariable("KT_PREFS");
-	private readonly string previousCloud = Environment.GetEnvironmentVariable("KT_CLOUD_DIR");
-
 	public GameStateTests()
 	{
-		Directory.CreateDirectory(dir);
-		Environment.SetEnvironmentVariable("KT_PREFS", Path.Combine(dir, "prefs.json"));
-		Environment.SetEnvironmentVariable("KT_CLOUD_DIR", Path.Combine(dir, "cloud"));
+		NewDevice();
 		Engine.Reset();
 		DropSave();
 		Scenes.RegisterAll();
@@ -32,13 +26,7 @@ public class GameStateTests : IDisposable
 	{
 		Engine.Reset();
 		DropSave();
-		Environment.SetEnvironmentVariable("KT_PREFS", previousPrefs);
-		Environment.SetEnvironmentVariable("KT_CLOUD_DIR", previousCloud);
-		Directory.Delete(dir, true);
 	}
-
-	// A new run of the game: Save's instance is made again, from the fresh PlayerPrefs file
-	private static void DropSave() => typeof(Save).GetField("s_intance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
 	private static GameState game => GameState.instance;
 
@@ -49,18 +37,6 @@ public class GameStateTests : IDisposable
 		SceneManager.LoadScene("level" + level);
 		setup?.Invoke(Level.instance);
 		Engine.Step();
-	}
-
-	private static bool RunUntil(Func<bool> done, float seconds, Action eachFrame = null)
-	{
-		for (int i = 0; i < seconds * 60; i++)
-		{
-			eachFrame?.Invoke();
-			if (done())
-				return true;
-			Engine.Step();
-		}
-		return done();
 	}
 
 	private static void Kill(Mob mob) => mob.Explode(Mob.DestroyedBy.EXPLODED_BY_KT, new Vector2(0f, 1f));

@@ -1,24 +1,19 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestRun;
 
 // Haapi through KPI as the game calls it, against the analytics server stand-in.
 public class HaapiTests : IDisposable
 {
 	readonly AnalyticsServer server = new AnalyticsServer();
-	readonly string prefs = Path.GetTempFileName(), remote = Path.GetTempFileName();
-	readonly string previousPrefs = Environment.GetEnvironmentVariable("KT_PREFS"), previousCloud = Environment.GetEnvironmentVariable("KT_CLOUD_DIR");
-	readonly string cloud = Directory.CreateTempSubdirectory().FullName;
+	readonly string remote = Path.Combine(NewDevice(), "remote.json"), cloud = Environment.GetEnvironmentVariable("KT_CLOUD_DIR");
 
 	public HaapiTests()
 	{
-		Environment.SetEnvironmentVariable("KT_PREFS", prefs);
-		Environment.SetEnvironmentVariable("KT_CLOUD_DIR", cloud);
-		File.Delete(prefs);
 		server.Start();
 		Restart();
 	}
@@ -27,11 +22,6 @@ public class HaapiTests : IDisposable
 	{
 		server.Stop();
 		Environment.SetEnvironmentVariable("KT_REMOTE_SETTINGS", null);
-		Environment.SetEnvironmentVariable("KT_PREFS", previousPrefs);
-		Environment.SetEnvironmentVariable("KT_CLOUD_DIR", previousCloud);
-		File.Delete(prefs);
-		Directory.Delete(cloud, true);
-		File.Delete(remote);
 	}
 
 	// As at the game's start (KingTongueMain): a new Save from the PlayerPrefs file and the cloud, Haapi while
@@ -39,7 +29,7 @@ public class HaapiTests : IDisposable
 	void Restart()
 	{
 		Engine.Reset();
-		typeof(Save).GetField("s_intance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		DropSave();
 		typeof(Settings).GetProperty("HaapiUrl").SetValue(null, null);
 		File.WriteAllText(remote, "{\"HaapiUrl\":\"" + server.Url + "\"}");
 		Environment.SetEnvironmentVariable("KT_REMOTE_SETTINGS", remote);
@@ -61,8 +51,7 @@ public class HaapiTests : IDisposable
 	// Until the server got them, then a few frames for the answers to reach the game
 	static void Until(Func<bool> done)
 	{
-		for (int i = 0; i < 300 && !done(); i++)
-			Frames(1);
+		RunUntil(done, 5, () => Thread.Sleep(10));
 		Frames(10);
 	}
 

@@ -9,6 +9,7 @@ using Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestRun;
 using Object = UnityEngine.Object;
 
 public class PhysicsTests
@@ -28,8 +29,8 @@ public class PhysicsTests
 		Engine.Step(); // the level has reset what it holds
 		stand = Player.instance.transform.position;
 		Mob[] mobs = xs.Select(x => Object.Instantiate(Prefabs.Mobs["Bananazooka"], At(x, 1.5f), Quaternion.identity)).ToArray();
-		Assert.True(Until(() => !Player.instance.r2D.isKinematic && mobs.All(m => m.apparitionCompleted), 1f));
-		Assert.True(Until(() => mobs.All(m => m.transform.position.y < stand.y + 1.2f && Mathf.Abs(m.r2D.velocity.y) < 0.1f), 0.5f), "bananas on the floor");
+		Assert.True(RunUntil(() => !Player.instance.r2D.isKinematic && mobs.All(m => m.apparitionCompleted), 1f));
+		Assert.True(RunUntil(() => mobs.All(m => m.transform.position.y < stand.y + 1.2f && Mathf.Abs(m.r2D.velocity.y) < 0.1f), 0.5f), "bananas on the floor");
 		return mobs;
 	}
 
@@ -42,16 +43,6 @@ public class PhysicsTests
 		go.GetComponent<BoxCollider2D>().size = new Vector2(w, h);
 		foreach (Type t in more) go.AddComponent(t);
 		return go;
-	}
-
-	private static bool Until(Func<bool> done, float seconds)
-	{
-		for (float t = 0f; t < seconds; t += 1f / 60f)
-		{
-			if (done()) return true;
-			Engine.Step();
-		}
-		return done();
 	}
 
 	private static Player Launch(float x, float y, Vector2 velocity)
@@ -70,9 +61,9 @@ public class PhysicsTests
 		Level();
 		GameObject box = Box(0f, 50f, 20f, 4f);
 		Player.instance.StartHook(At(0f, 50f));
-		Assert.True(Until(() => Shoot.instance.IsConnectedTo(box.transform), 0.5f));
+		Assert.True(RunUntil(() => Shoot.instance.IsConnectedTo(box.transform), 0.5f));
 		Assert.True(Near(Shoot.instance.transform.position, 0f, 48f), "hooked at " + Shoot.instance.transform.position);
-		Assert.True(Until(() => Player.instance.r2D.velocity.y > 20f, 0.3f), "the rope pulls the hero up");
+		Assert.True(RunUntil(() => Player.instance.r2D.velocity.y > 20f, 0.3f), "the rope pulls the hero up");
 	}
 
 	[Fact]
@@ -82,7 +73,7 @@ public class PhysicsTests
 		GameObject box = Box(0f, 50f, 20f, 4f);
 		Object.Instantiate(Resources.Load<Mine>("Prefabs/Fire/Mine"), At(0f, 30f), Quaternion.identity);
 		Player.instance.StartHook(At(0f, 50f));
-		Assert.True(Until(() => Shoot.instance.IsConnectedTo(box.transform), 0.5f));
+		Assert.True(RunUntil(() => Shoot.instance.IsConnectedTo(box.transform), 0.5f));
 	}
 
 	[Fact]
@@ -91,7 +82,7 @@ public class PhysicsTests
 		Level();
 		GameObject hook = Box(0f, 100f, 40f, 4f);
 		Player.instance.StartHook(At(0f, 100f));
-		Assert.True(Until(() => Launch(0f, 10f, Vector2.zero) && Shoot.instance.IsConnectedTo(hook.transform), 1f));
+		Assert.True(RunUntil(() => Launch(0f, 10f, Vector2.zero) && Shoot.instance.IsConnectedTo(hook.transform), 1f));
 		Box(20f, 70f, 10f, 10f);
 		// The hero swings right under the box: the line from the hook (0, 98) first meets its lower left corner (15, 65).
 		for (float x = 0f; x <= 44f; x += 2f) { Launch(x, 10f, Vector2.zero); Engine.Step(); }
@@ -107,10 +98,10 @@ public class PhysicsTests
 		Mob banana = Level(20f)[0];
 		Box(60f, 17.5f, 4f, 40f);
 		Launch(0f, 2.5f, new Vector2(40f, 0f));
-		Assert.True(Until(() => banana.gameObject.layer == LayerMask.NameToLayer("Projectile"), 0.5f), "punched into a projectile");
+		Assert.True(RunUntil(() => banana.gameObject.layer == LayerMask.NameToLayer("Projectile"), 0.5f), "punched into a projectile");
 		Assert.True(banana.r2D.velocity.x > banana.breakSpeed);
 		float x = 0f;
-		Assert.True(Until(() => { if (banana) x = banana.transform.position.x - stand.x; return !banana; }, 1f), "broken on the wall");
+		Assert.True(RunUntil(() => { if (banana) x = banana.transform.position.x - stand.x; return !banana; }, 1f), "broken on the wall");
 		Assert.InRange(x, 45f, 58f);
 		Assert.NotNull(Object.FindObjectOfType<Pieces>());
 	}
@@ -120,7 +111,7 @@ public class PhysicsTests
 	{
 		Mob banana = Level(20f)[0];
 		Launch(0f, 2.5f, new Vector2(100f, 0f));
-		Assert.True(Until(() => !banana, 0.4f), "smashed");
+		Assert.True(RunUntil(() => !banana, 0.4f), "smashed");
 		Assert.NotNull(Object.FindObjectOfType<Pieces>());
 	}
 
@@ -130,9 +121,9 @@ public class PhysicsTests
 		Mob[] bananas = Level(20f, 45f);
 		Box(75f, 17.5f, 4f, 40f);
 		Launch(0f, 2.5f, new Vector2(40f, 0f));
-		Assert.True(Until(() => !bananas[1], 1f), "the second banana breaks");
+		Assert.True(RunUntil(() => !bananas[1], 1f), "the second banana breaks");
 		Assert.True(bananas[0], "the projectile breaks the other and flies on");
-		Assert.True(Until(() => !bananas[0], 1f), "and breaks on the wall");
+		Assert.True(RunUntil(() => !bananas[0], 1f), "and breaks on the wall");
 	}
 
 	[Fact]
@@ -142,7 +133,7 @@ public class PhysicsTests
 		Box(60f, 17.5f, 4f, 40f);
 		var fire = Object.Instantiate(Resources.Load<ParableFire>("Prefabs/Fire/ParableFire"), At(30f, 30f), Quaternion.identity);
 		float x = 0f;
-		Assert.True(Until(() => { if (fire) x = Mathf.Max(x, fire.transform.position.x - stand.x); return !fire; }, 1.2f), "exploded and gone");
+		Assert.True(RunUntil(() => { if (fire) x = Mathf.Max(x, fire.transform.position.x - stand.x); return !fire; }, 1.2f), "exploded and gone");
 		Assert.InRange(x, 50f, 60f);
 	}
 
@@ -152,7 +143,7 @@ public class PhysicsTests
 		Level();
 		Box(60f, 30f, 10f, 10f, typeof(Animator), typeof(Bumper)).GetComponent<Bumper>().intensity = 80f;
 		Player hero = Launch(35f, 30f, new Vector2(60f, 0f));
-		Assert.True(Until(() => hero.r2D.velocity.x < 0f, 0.6f), "thrown back");
+		Assert.True(RunUntil(() => hero.r2D.velocity.x < 0f, 0.6f), "thrown back");
 		Assert.True(hero.r2D.velocity.magnitude > 90f, "at the bumper's speed, not a bounce: " + hero.r2D.velocity);
 	}
 
@@ -171,14 +162,14 @@ public class PhysicsTests
 		a.target = b;
 		b.target = a;
 		Player hero = Launch(-45f, 40f, new Vector2(-60f, 0f));
-		Assert.True(Until(() => hero.transform.position.x > stand.x, 0.5f), "teleported");
+		Assert.True(RunUntil(() => hero.transform.position.x > stand.x, 0.5f), "teleported");
 		Assert.True(Vector2.Distance(hero.transform.position, At(60f, 40f)) < 0.5f, "at the twin: " + hero.transform.position);
 		Assert.True(hero.r2D.velocity.x < -55f && Mathf.Abs(hero.r2D.velocity.y) < 5f, "leaving it the twin's way: " + hero.r2D.velocity);
 		Engine.Run(2f);
 		Assert.InRange(hero.transform.position.x - stand.x, -50f, 57f);
 		// Out of the twin, the hero may go into it again, and comes out of the first one the first one's way.
 		Launch(45f, 40f, new Vector2(60f, 0f));
-		Assert.True(Until(() => hero.transform.position.x < stand.x, 0.5f), "teleported back");
+		Assert.True(RunUntil(() => hero.transform.position.x < stand.x, 0.5f), "teleported back");
 		Assert.True(Vector2.Distance(hero.transform.position, At(-60f, 40f)) < 0.5f, "at the first portal: " + hero.transform.position);
 		Assert.True(hero.r2D.velocity.x > 55f, "leaving it its way: " + hero.r2D.velocity);
 	}
@@ -189,10 +180,10 @@ public class PhysicsTests
 		Mob banana = Level(20f)[0];
 		Object.Instantiate(Resources.Load<ParableFire>("Prefabs/Fire/ParableFire"), At(-20f, 1.5f), Quaternion.identity);
 		Player hero = Player.instance;
-		Assert.True(Until(hero.IsDead, 0.6f), "killed by the shot");
+		Assert.True(RunUntil(hero.IsDead, 0.6f), "killed by the shot");
 		// The dead hero is on the Pieces layer, which the level keeps off bananas: the frozen moment over, it flies through.
 		Launch(0f, 2.5f, new Vector2(100f, 0f));
-		Assert.True(Until(() => hero.transform.position.x > stand.x + 30f, 1.5f), "flies on");
+		Assert.True(RunUntil(() => hero.transform.position.x > stand.x + 30f, 1.5f), "flies on");
 		Assert.True(banana, "the banana is untouched");
 	}
 }

@@ -2,50 +2,35 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static TestRun;
 
 // Save's rules, driven through Save as the game calls it. Each test is one fresh install (own PlayerPrefs
 // file and cloud folder, Android), frames are stepped only where the signed-in services must answer.
 public class SaveTests : IDisposable
 {
-	private readonly string dir = Path.Combine(Path.GetTempPath(), "kt-save-tests-" + Guid.NewGuid().ToString("N"));
-	private readonly Dictionary<string, string> previous = new Dictionary<string, string>();
+	private readonly string dir = NewDevice();
 
 	public SaveTests()
 	{
-		Directory.CreateDirectory(Path.Combine(dir, "cloud"));
-		SetEnv("KT_PREFS", Path.Combine(dir, "prefs.json"));
-		SetEnv("KT_CLOUD_DIR", Path.Combine(dir, "cloud"));
-		SetEnv("KT_PLATFORM", "Android");
+		Environment.SetEnvironmentVariable("KT_PLATFORM", "Android");
 		Restart();
 	}
 
 	public void Dispose()
 	{
 		Engine.Reset();
-		DropInstance();
-		foreach (var e in previous)
-			Environment.SetEnvironmentVariable(e.Key, e.Value);
-		Directory.Delete(dir, true);
+		DropSave();
 	}
-
-	private void SetEnv(string name, string value)
-	{
-		previous[name] = Environment.GetEnvironmentVariable(name);
-		Environment.SetEnvironmentVariable(name, value);
-	}
-
-	private static void DropInstance() => typeof(Save).GetField("s_intance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
 	// A new run of the game: memory is gone (Save's instance, PlayerPrefs not yet written), files stay; KingTongueMain calls Save.Init().
 	private static Save Restart()
 	{
 		Engine.Reset();
-		DropInstance();
+		DropSave();
 		Save.Init();
 		return Save.instance;
 	}

@@ -14,23 +14,21 @@ using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
+using static TestRun;
 
 public class ServicesTests : IDisposable
 {
 	private const BindingFlags Any = BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-	private readonly string dir = Path.Combine(Path.GetTempPath(), "kt-services-" + Guid.NewGuid().ToString("N"));
+	private readonly string dir = Path.Combine(NewDevice(), "cloud");
 	private readonly List<string> log = new List<string>();
-	private readonly Dictionary<string, string> before = new[] { "KT_PLATFORM", "KT_CLOUD_DIR", "KT_PREFS", "KT_REMOTE_SETTINGS" }.ToDictionary(name => name, Environment.GetEnvironmentVariable);
+	private readonly Dictionary<string, string> before = new[] { "KT_PLATFORM", "KT_REMOTE_SETTINGS" }.ToDictionary(name => name, Environment.GetEnvironmentVariable);
 
 	private void Keep(string condition, string stackTrace, LogType type) => log.Add(condition);
 
 	// A first run on this platform: empty device, empty cloud, remote settings from the given JSON.
 	private void Fresh(string platform = "Android", string remote = null)
 	{
-		Directory.CreateDirectory(dir);
 		Environment.SetEnvironmentVariable("KT_PLATFORM", platform);
-		Environment.SetEnvironmentVariable("KT_CLOUD_DIR", dir);
-		Environment.SetEnvironmentVariable("KT_PREFS", Path.Combine(dir, "prefs.json"));
 		Environment.SetEnvironmentVariable("KT_REMOTE_SETTINGS", remote == null ? null : Write("remote.json", remote));
 		Restart();
 		Assert.True(Application.platform.ToString() == platform, "Application.platform doesn't follow KT_PLATFORM");
@@ -42,7 +40,7 @@ public class ServicesTests : IDisposable
 	private static void Restart()
 	{
 		Engine.Reset();
-		Static(typeof(Save), "s_intance", null);
+		DropSave();
 		Static(typeof(Ads), "trigger", false);
 		Static(typeof(Ads), "lastAd", 0f);
 		Static(typeof(KingTongueMain), "initialized", false);
@@ -72,7 +70,6 @@ public class ServicesTests : IDisposable
 		Restart();
 		Settings.Init(); // back to the default settings (no Haapi server) for the tests that follow
 		Restart();
-		Directory.Delete(dir, true);
 	}
 
 	private static string SaveJson(params int[] levels) => JsonConvert.SerializeObject(new
@@ -172,11 +169,7 @@ public class ServicesTests : IDisposable
 			PlayerPrefs.SetString("save", SaveJson(1));
 			PlayerPrefs.SetString("gameUid", "local-uid");
 			Save.Init();
-			for (int i = 0; i < 300 && !server.Deleted.Contains("local-uid"); i++)
-			{
-				Engine.Step();
-				Thread.Sleep(5);
-			}
+			RunUntil(() => server.Deleted.Contains("local-uid"), 5, () => Thread.Sleep(5));
 			Assert.Equal("cloud-uid", Save.instance.GetGameUid());
 			Assert.Contains("local-uid", server.Deleted);
 		}
