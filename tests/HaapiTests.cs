@@ -10,7 +10,8 @@ using static TestRun;
 public class HaapiTests : IDisposable
 {
 	readonly AnalyticsServer server = new AnalyticsServer();
-	readonly string remote = Path.Combine(NewDevice(), "remote.json"), cloud = Environment.GetEnvironmentVariable("KT_CLOUD_DIR");
+	// This device's remote settings, and the game id that its cloud save carries (Google Play's description)
+	readonly string remote = Path.Combine(NewDevice(), "remote.json"), cloudId = Path.Combine(Environment.GetEnvironmentVariable("KT_CLOUD_DIR"), "googleplay-save.description");
 
 	public HaapiTests()
 	{
@@ -154,13 +155,11 @@ public class HaapiTests : IDisposable
 		Assert.Equal(new[] { 318, 317, 313, 314 }, Codes());
 	}
 
-	string CloudId() => File.ReadAllText(Path.Combine(cloud, "googleplay-save.description"));
-
 	// A first start on a device whose cloud save carries another device's id takes that id and deletes its ghost
 	[Fact]
 	public void AFirstStartTakesTheCloudsIdAndLeavesNoGhost()
 	{
-		File.WriteAllText(Path.Combine(cloud, "googleplay-save.description"), "cloud-uid");
+		File.WriteAllText(cloudId, "cloud-uid");
 		Frames(10); // the cloud answers before the ghost is asked for
 		KPI.ClickStart();
 		Until(() => server.Deleted.Count == 1 && server.Events.Count == 1);
@@ -175,7 +174,7 @@ public class HaapiTests : IDisposable
 	{
 		KPI.ClickStart();
 		Until(() => server.Events.Count == 1);
-		Assert.Equal(server.Ghosts[0], CloudId());
+		Assert.Equal(server.Ghosts[0], File.ReadAllText(cloudId));
 		Restart();
 		Frames(10);
 		Haapi.DeleteGhost(server.Ghosts[0]);
@@ -185,6 +184,6 @@ public class HaapiTests : IDisposable
 		Assert.Equal(2, server.Ghosts.Count);
 		Assert.Equal(server.Ghosts[1], Save.instance.GetGameUid());
 		Assert.Equal(server.Ghosts[1], (string)server.Events[1]["game_uid"]);
-		Assert.Equal(server.Ghosts[1], CloudId());
+		Assert.Equal(server.Ghosts[1], File.ReadAllText(cloudId));
 	}
 }
