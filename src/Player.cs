@@ -306,7 +306,7 @@ public class Player : MonoBehaviour {
         var cam = Camera2D.instance.cam;
         var w = cam.aspect * cam.orthographicSize * 0.95f;
         var h = cam.orthographicSize * 0.95f;
-        var minDist = cam.orthographicSize * 1.6f;
+        var minDist = Mathf.Min(cam.orthographicSize * 1.6f, Mathf.Max(w, h));
 
         Vector2 temp;
 

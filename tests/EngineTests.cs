@@ -1,6 +1,8 @@
 // The engine stand-in as the game's own flows meet it: loading screens, pause, timer, power gauge, prefab clones.
 using System;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -110,5 +112,21 @@ public class EngineTests : IDisposable
 		Engine.SetTouchCount(2);
 		Engine.Run(0.1f);
 		Assert.InRange(gauge.image.fillAmount, 0f, 0.02f);
+	}
+
+	[Fact]
+	public void TheNinjaPowerEndsOnAScreenHeldUpright()
+	{
+		Assert.True(Screen.height > Screen.width);
+		Save.instance.SetPreferredPlayer(2);
+		Level();
+		Assert.True(RunUntil(() => Player.instance.powerRunning, 30f, () => Engine.SetTouchCount(2)), "the power fires");
+		Assert.True(RunUntil(() => !Player.instance.powerRunning, 10f), "the power ends");
+
+		// a dash point drawn far enough from the last one, when that one is the view's centre: the draw must end
+		Vector2 centre = Camera2D.instance.cam.transform.position;
+		var draw = Task.Run(() => (Vector2)typeof(Player).GetMethod("RandomPosition", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { (Vector2?)centre }));
+		Assert.True(draw.Wait(TimeSpan.FromMinutes(1)), "a point is drawn");
+		Assert.True(Camera2D.instance.cam.WorldToViewportPoint(draw.Result).y is > 0f and < 1f);
 	}
 }
