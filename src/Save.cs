@@ -210,7 +210,7 @@ public class Save
 
 	private void CheckAchievements()
 	{
-		if (GetMedalCount() == 90)
+		if (GetMedalCount() >= 90)
 			AddAchievment("completeMedals90");
 		if (GetMedalCount() == TOTAL_MEDAL)
 			AddAchievment("completeMedals120");
@@ -463,9 +463,9 @@ public class Save
 
 			if (GetMedalCountForWorld(world) == MEDAL_COUNT_PER_WORLD)
 				AddAchievment($"completeMedalsWorld{world}");
-			if (GetMedalCount() == 90)
+			if (GetMedalCount() >= 90)
 				AddAchievment("completeMedals90");
-			else if (GetMedalCount() == TOTAL_MEDAL)
+			if (GetMedalCount() == TOTAL_MEDAL)
 				AddAchievment("completeMedals120");
 		}
 		if (scoreUpdate || timeUpdate || hasScoreMedal || hasTimeMedal)

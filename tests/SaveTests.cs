@@ -243,14 +243,18 @@ public class SaveTests : IDisposable
 		Play(10);
 		Assert.Equal(new[] { "completeWorld1", "completeMedalsWorld1" }, QueuedAchievements());
 
-		for (int i = 11; i <= 30; i++)
+		for (int i = 11; i <= 29; i++)
 			Play(i);
-		Assert.Equal(90, save.GetMedalCount());
+		Play(30, true, false);
+		Assert.Equal(89, save.GetMedalCount());
+		Assert.DoesNotContain("completeMedals90", QueuedAchievements());
+		Play(31); // 89 to 92 medals at once
 		Assert.Contains("completeMedals90", QueuedAchievements());
-		for (int i = 31; i <= 40; i++)
+		Play(30);
+		for (int i = 32; i <= 40; i++)
 			Play(i);
-		Assert.Equal(new[] { "completeWorld1", "completeMedalsWorld1", "completeWorld2", "completeMedalsWorld2", "completeWorld3", "completeMedalsWorld3",
-			"completeMedals90", "completeWorld4", "completeMedalsWorld4", "completeMedals120" }, QueuedAchievements());
+		Assert.Equal(new[] { "completeWorld1", "completeMedalsWorld1", "completeWorld2", "completeMedalsWorld2", "completeWorld3",
+			"completeMedals90", "completeMedalsWorld3", "completeWorld4", "completeMedalsWorld4", "completeMedals120" }, QueuedAchievements());
 	}
 
 	[Fact]
@@ -260,13 +264,12 @@ public class SaveTests : IDisposable
 		PlayerPrefs.Save();
 		Restart();
 
-		string[] earned = { "completeMedals120", "completeWorld1", "completeMedalsWorld1", "completeWorld2", "completeMedalsWorld2",
+		string[] earned = { "completeMedals90", "completeMedals120", "completeWorld1", "completeMedalsWorld1", "completeWorld2", "completeMedalsWorld2",
 			"completeWorld3", "completeMedalsWorld3", "completeWorld4", "completeMedalsWorld4" };
 		Assert.Equal(earned, QueuedAchievements());
 		Engine.Run(2f);
 		Assert.Empty(QueuedAchievements());
 		Assert.All(earned, name => Assert.True(Achieved(Achievments.GetByName(name).androidId)));
-		Assert.False(Achieved(Achievments.completeMedals90.androidId));
 	}
 
 	[Fact]
