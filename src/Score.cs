@@ -109,7 +109,8 @@ public class Score : Resetable {
             }
             else
             {
-                m_blinkSound = FMODUtils.Play(Sounds.uiScoreBlink, false, null);
+                if (!m_blinkSound.isValid())
+                    m_blinkSound = FMODUtils.Play(Sounds.uiScoreBlink, false, null);
                 combo.gameObject.SetActive((int)(blink / blinkSpeed) % 2 == 1);
             }
         } else {

@@ -134,6 +134,14 @@ public class GameStateTests : IDisposable
 			Assert.Equal(Math.Min(kills, 15), game.combo);
 			Assert.Equal(kills < 15 ? "x" + kills : "MAX!", Score.instance.comboBack.text);
 		}
+
+		// the combo blinks out with one blink sound, not one a frame
+		int blinks = 0;
+		Application.LogCallback count = (message, stack, type) => blinks += message == "[FMOD] start event:/UI/Uis_ScoreBlink" ? 1 : 0;
+		Application.logMessageReceived += count;
+		Assert.True(RunUntil(() => Score.instance.comboBack.text.Length == 0, 15));
+		Application.logMessageReceived -= count;
+		Assert.Equal(1, blinks);
 	}
 
 	[Fact]
