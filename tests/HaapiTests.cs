@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -10,6 +11,7 @@ using static TestRun;
 public class HaapiTests : IDisposable
 {
 	readonly AnalyticsServer server = new AnalyticsServer();
+	readonly CultureInfo culture = CultureInfo.CurrentCulture;
 	// This device's remote settings, and the game id that its cloud save carries (Google Play's description)
 	readonly string remote = Path.Combine(NewDevice(), "remote.json"), cloudId = Path.Combine(Environment.GetEnvironmentVariable("KT_CLOUD_DIR"), "googleplay-save.description");
 
@@ -23,6 +25,7 @@ public class HaapiTests : IDisposable
 	{
 		server.Stop();
 		Environment.SetEnvironmentVariable("KT_REMOTE_SETTINGS", null);
+		CultureInfo.CurrentCulture = culture;
 	}
 
 	// As at the game's start (KingTongueMain): a new Save from the PlayerPrefs file and the cloud, Haapi while
@@ -62,12 +65,13 @@ public class HaapiTests : IDisposable
 	public void EventsReachTheServerInOrderOnlyWhenUnpaused()
 	{
 		var date = new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Local);
+		CultureInfo.CurrentCulture = new CultureInfo("th-TH"); // a device whose calendar is not the Gregorian one
 		KPI.ClickLevelMenu();
 		KPI.AchievementUnlock(Achievments.homeScreen, date);
 		Until(() => server.Events.Count == 2);
 		Assert.Equal(new[] { 306, 319 }, Codes());
 		Assert.Equal(8, (int)server.Events[1]["data"]["achievement_id"]);
-		Assert.Equal(date.ToHaapiString(), (string)server.Events[1]["date"]);
+		Assert.StartsWith("2026-03-04T05:06:07", (string)server.Events[1]["date"]);
 
 		Haapi.Pause();
 		KPI.LevelStart(2, 1);
