@@ -43,6 +43,8 @@ public abstract class Fire : Element
 
 	protected virtual void Start()
 	{
+		if (dead)
+			return;
 		timer = 0f;
 		dead = false;
 		currentVelocity = startSpeed;

@@ -76,6 +76,8 @@ public class InfiniteScreen : MonoBehaviour
 
 		if (!success)
 		{
+			rank.text = "Unavailable";
+			friendsRank.text = "Unavailable";
 			return;
 		}
 
@@ -187,8 +189,9 @@ public class InfiniteScreen : MonoBehaviour
 				if (playerIndex > 0)
 				{
 					string bestFriendId = list[playerIndex - 1].userID;
-					IUserProfile firstBeforePlayer = Social.localUser.friends.First(profile => profile.id.Equals(bestFriendId));
-					friendsRank.text += " (#" + playerIndex + " : " + firstBeforePlayer.userName + ")";
+					IUserProfile firstBeforePlayer = Social.localUser.friends.FirstOrDefault(profile => profile.id.Equals(bestFriendId));
+					if (firstBeforePlayer != null)
+						friendsRank.text += " (#" + playerIndex + " : " + firstBeforePlayer.userName + ")";
 				}
 			}
 			else
@@ -198,8 +201,9 @@ public class InfiniteScreen : MonoBehaviour
 				if (list.Count > 0)
 				{
 					string worstFriendId = list[list.Count - 1].userID;
-					IUserProfile lastAfterPlayer = Social.localUser.friends.First(profile => profile.id.Equals(worstFriendId));
-					friendsRank.text += " (#" + list.Count + " : " + lastAfterPlayer.userName + ")";
+					IUserProfile lastAfterPlayer = Social.localUser.friends.FirstOrDefault(profile => profile.id.Equals(worstFriendId));
+					if (lastAfterPlayer != null)
+						friendsRank.text += " (#" + list.Count + " : " + lastAfterPlayer.userName + ")";
 				}
 			}
 		}

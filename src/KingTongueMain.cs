@@ -65,7 +65,7 @@ public class KingTongueMain : MonoBehaviour
 
         // Adjust Instance
         AdjustConfig config = new AdjustConfig("YOUR_ADJUST_APP_TOKEN", adjustEnvironment, true);
-        config.setLogLevel(AdjustLogLevel.Suppress);
+        config.setLogLevel(adjustLogLevel);
         Adjust.start(config);
 
         initialized = true;

@@ -32,7 +32,7 @@ public class SoundManager : MonoBehaviour {
 		}
 	}
 
-	void Start() {
+	void Awake() {
 		DontDestroyOnLoad(gameObject);
 
 		if (!string.IsNullOrEmpty(lastPuncMixEvent)) {
