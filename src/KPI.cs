@@ -61,7 +61,7 @@ public static class KPI
     public static void LevelFail(int level, int character, int wave, int bananaType, int playerX, int playerY, int longestStreak)
     {
         Haapi.SendEvent(GameEvent.LEVEL_FAIL,
-            string.Format("\"level_id\":{0},\"character_id\":{1},\"wave_id\":{2},\"killer_banana_type_id\":{3},\"death_location_x\":{4},\"death_location_y\":{5},\"longest_streak\":{6}", level, character, wave, bananaType, playerX, playerY, longestStreak)
+            string.Format(System.Globalization.CultureInfo.InvariantCulture, "\"level_id\":{0},\"character_id\":{1},\"wave_id\":{2},\"killer_banana_type_id\":{3},\"death_location_x\":{4},\"death_location_y\":{5},\"longest_streak\":{6}", level, character, wave, bananaType, playerX, playerY, longestStreak)
         );
         AnalyticsEvent.LevelFail(GameState.GetLevelName(level), level, new Dictionary<string, object>
         {
@@ -98,7 +98,7 @@ public static class KPI
     public static void InfiniteMode(int level, int character, int wave, int bananaType, int playerX, int playerY, int score, int seconds, int longestStreak)
     {
         Haapi.SendEvent(GameEvent.INFINITE_MODE_END, 
-            string.Format("\"level_id\":{0},\"character_id\":{1},\"wave_id\":{2},\"killer_banana_type_id\":{3},\"death_location_x\":{4},\"death_location_y\":{5},\"score\":{6},\"time_seconds\":{7},\"longest_streak\":{8}", level, character, wave, bananaType, playerX, playerY, score, seconds, longestStreak)
+            string.Format(System.Globalization.CultureInfo.InvariantCulture, "\"level_id\":{0},\"character_id\":{1},\"wave_id\":{2},\"killer_banana_type_id\":{3},\"death_location_x\":{4},\"death_location_y\":{5},\"score\":{6},\"time_seconds\":{7},\"longest_streak\":{8}", level, character, wave, bananaType, playerX, playerY, score, seconds, longestStreak)
         );
         AnalyticsEvent.LevelComplete(GameState.GetLevelName(level), level, new Dictionary<string, object>
         {

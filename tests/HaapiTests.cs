@@ -65,7 +65,7 @@ public class HaapiTests : IDisposable
 	public void EventsReachTheServerInOrderOnlyWhenUnpaused()
 	{
 		var date = new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Local);
-		CultureInfo.CurrentCulture = new CultureInfo("th-TH"); // a device whose calendar is not the Gregorian one
+		CultureInfo.CurrentCulture = new CultureInfo("fi-FI"); // a device that writes 05.06.07 and a minus sign of its own
 		KPI.ClickLevelMenu();
 		KPI.AchievementUnlock(Achievments.homeScreen, date);
 		Until(() => server.Events.Count == 2);
@@ -77,16 +77,18 @@ public class HaapiTests : IDisposable
 		KPI.LevelStart(2, 1);
 		KPI.BananaKill(1, 3, 0, 2);
 		KPI.WaveWin(2, 1, 1);
+		KPI.LevelFail(2, 1, 2, 3, -12, 5, 2);
 		Frames(60);
 		Assert.Equal(2, server.Events.Count);
 
 		Haapi.Unpause();
-		Until(() => server.Events.Count == 5);
-		Assert.Equal(new[] { 306, 319, 307, 316, 309 }, Codes());
+		Until(() => server.Events.Count == 6);
+		Assert.Equal(new[] { 306, 319, 307, 316, 309, 310 }, Codes());
 		Assert.Equal(2, (int)server.Events[2]["data"]["level_id"]);
 		Assert.Equal(1, (int)server.Events[2]["data"]["character_id"]);
 		Assert.Equal(3, (int)server.Events[3]["data"]["banana_type_id"]);
 		Assert.Equal(1, (int)server.Events[4]["data"]["wave_id"]);
+		Assert.Equal(-12, (int)server.Events[5]["data"]["death_location_x"]);
 		Assert.All(server.Events, e => Assert.Equal(Save.instance.GetGameUid(), (string)e["game_uid"]));
 	}
 
