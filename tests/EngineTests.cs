@@ -2,7 +2,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Threading.Tasks;
+using System.Threading;
 using Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -125,8 +125,10 @@ public class EngineTests : IDisposable
 
 		// a dash point drawn far enough from the last one, when that one is the view's centre: the draw must end
 		Vector2 centre = Camera2D.instance.cam.transform.position;
-		var draw = Task.Run(() => (Vector2)typeof(Player).GetMethod("RandomPosition", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { (Vector2?)centre }));
-		Assert.True(draw.Wait(TimeSpan.FromMinutes(1)), "a point is drawn");
-		Assert.True(Camera2D.instance.cam.WorldToViewportPoint(draw.Result).y is > 0f and < 1f);
+		Vector2 point = centre;
+		var draw = new Thread(() => point = (Vector2)typeof(Player).GetMethod("RandomPosition", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { (Vector2?)centre })) { IsBackground = true };
+		draw.Start();
+		Assert.True(draw.Join(TimeSpan.FromMinutes(1)), "a point is drawn");
+		Assert.True(Camera2D.instance.cam.WorldToViewportPoint(point).y is > 0f and < 1f);
 	}
 }
