@@ -98,7 +98,6 @@ public class Tutorial : Resetable
         while (!Input.GetMouseButtonDown(0)) yield return null;
         SoundManager.instance.SetLastPunchMix(false);
         m_waitingPlayerLp.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
-        m_waitingPlayerLp.release();
         FMODUtils.Play(Sounds.uiTutoActionPlayer, false, target.transform);
 
         Player.instance.StopHook();
@@ -129,7 +128,6 @@ public class Tutorial : Resetable
         m_waitingPlayerLp = FMODUtils.Play(Sounds.uiTutoWaitingPlayer, false, target.transform);
         while (!clicked) yield return null;
         m_waitingPlayerLp.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
-        m_waitingPlayerLp.release();
 
         SoundManager.instance.SetLastPunchMix(false);
 
