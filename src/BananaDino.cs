@@ -3,7 +3,7 @@ using UnityEngine;
 public class BananaDino : WalkingMob
 {
 	protected override float rotationLerpSpeed { get { return 2.5f; } } // 150 d/s
-	//sons : apparait, explosion, fire, fire-pr&#233;paration, hit, loop
+	//sons : apparait, explosion, fire, fire-préparation, hit, loop
 
 	/*apparait: bananadinoVoiShrt
 	explosion: bananadinoExplose

@@ -4,7 +4,7 @@ public class Bananagrenade : WalkingMob
 {
 	protected override float rotationLerpSpeed { get { return 1.0f; } }
 
-	//sons : apparait, explosion, fire, fire-pr&#233;paration, hit
+	//sons : apparait, explosion, fire, fire-préparation, hit
 	/*apparait: bananagrenadeVoiShrtReac
 	explosion: bananagrenadeExplose
 	fire: bananagrenadeFire

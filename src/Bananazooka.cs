@@ -4,7 +4,7 @@ public class Bananazooka : WalkingMob
 {
 	protected override float rotationLerpSpeed { get { return 2.5f; } } // 150 d/s
 
-	//sons : apparait, explosion, fire, fire-pr&#233;paration, hit
+	//sons : apparait, explosion, fire, fire-préparation, hit
 	/*apparait: bananazookaVoiShrtReac
 	explosion: bananazookaExplose
 	fire: bananazookaFire

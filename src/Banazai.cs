@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Banazai : FlyingMob
 {
-	//sons : apparait, explosion, fire, fire-pr&#233;paration, hit, loop
+	//sons : apparait, explosion, fire, fire-préparation, hit, loop
 
 	/*apparait: banazaiVoiShrtReac
 	explosion: banazaiExplose

@@ -55,7 +55,7 @@ public abstract class FlyingMob : Mob
 	public Fire fire;
 	public Transform firePlaceHolder;
 
-	//sons : fire-pr&#233;paration, fire
+	//sons : fire-préparation, fire
 	protected abstract Sounds firePreSnd { get; }
 	protected abstract Sounds fireSnd { get; }
 	protected abstract Rect los { get; }
