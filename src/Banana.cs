@@ -14,7 +14,7 @@ public class Banana : Resetable
 
 	private static Vector2 target
 	{
-		get { return (Vector2) Score.instance.total.transform.position; }
+		get { return Score.instance.total.transform.position; }
 	}
 
 	private void LateUpdate()

@@ -249,7 +249,7 @@ public abstract class Mob : Element {
             if (onKt) {
 
                 Player.instance.Punch(angle);
-                FMODUtils.Play(hitSnd, true, "combo", (float)GameState.instance.combo, transform);
+                FMODUtils.Play(hitSnd, true, "combo", GameState.instance.combo, transform);
                 Explode(DestroyedBy.EXPLODED_BY_KT, r2D.velocity);
 
             } else {
@@ -271,7 +271,7 @@ public abstract class Mob : Element {
                 if (r2D.velocity.magnitude > breakSpeed && SetProjectile()) {
                     kickedByPlayer = true;
                 }
-                FMODUtils.Play(hitSnd, true, "combo", (float)GameState.instance.combo, transform);
+                FMODUtils.Play(hitSnd, true, "combo", GameState.instance.combo, transform);
 
                 Player.instance.Kick(angle, isProjectile);
             } else {
@@ -337,11 +337,11 @@ public abstract class Mob : Element {
 
         if (destroyedBy == DestroyedBy.HIT_MOB_WHILE_PROJECTILE || destroyedBy == DestroyedBy.HIT_WALL_WHILE_PROJECTILE) {
             if (!kickedByPlayer)
-                FMODUtils.Play(hitSnd, true, "combo", (float)GameState.instance.combo, transform);
+                FMODUtils.Play(hitSnd, true, "combo", GameState.instance.combo, transform);
         }
 
-		FMODUtils.Play(deathSnd, false	, "combo", (float)GameState.instance.combo, transform);
-        FMODUtils.Play(Sounds.uiScoreCombo, false, "combo", (float)GameState.instance.combo, transform);
+		FMODUtils.Play(deathSnd, false	, "combo", GameState.instance.combo, transform);
+        FMODUtils.Play(Sounds.uiScoreCombo, false, "combo", GameState.instance.combo, transform);
 
         if (!Player.instance.IsDead()) {
             BananaDeath bananaDeath = BananaDeath.Punch;

@@ -43,6 +43,6 @@ public class TextAlign : MonoBehaviour
 	/// </summary>
 	public void Offset(int offset)
 	{
-		this.initialPosition = new Vector2(this.initialPosition.x + (float)offset, this.initialPosition.y);
+		this.initialPosition = new Vector2(this.initialPosition.x + offset, this.initialPosition.y);
 	}
 }

@@ -52,8 +52,7 @@ public class Timer : Resetable {
 			++m;
 		}
 
-		string display = m.ToString("00") + ":" + s.ToString("00");
-		text.text = display;
+		text.text = m.ToString("00") + ":" + s.ToString("00");
 	}
 
 	public override void Reset () {
