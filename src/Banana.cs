@@ -44,7 +44,7 @@ public class Banana : Resetable
 		this.value = value;
 
 		speed = Vector2.Distance(transform.position.To2D(), target) / time;
-		maxSpeed = Vector2.Distance(transform.position.To2D(), target) / 0.5f;
+		maxSpeed = Vector2.Distance(transform.position.To2D(), target) / minTime;
 		lerpSpeed = maxSpeed *0.05f;
 
 		speed = Random.Range(speed *0.7f, speed *1.3f);

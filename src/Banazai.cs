@@ -28,7 +28,7 @@ public class Banazai : FlyingMob
 	protected override Sounds fireSnd { get { return Sounds.banazaiFire; } }
 
 	protected override FirePreview preview { get { return new DynamicFirePreview(1.48f); } }
-	protected override Rect los { get { return new Rect(-50.0f, -50.0f,  kamikazeSpeed, kamikazeSpeed); } }
+	protected override Rect los { get { return new Rect(-50.0f, -50.0f,  100.0f, 100.0f); } }
 
 	protected override int GetBananaType()
 	{

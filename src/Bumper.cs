@@ -22,7 +22,7 @@ public class Bumper : MonoBehaviour
 	{
 		get
 		{
-			float angle = 0.017453292f * transform.rotation.eulerAngles.z;
+			float angle = Mathf.Deg2Rad * transform.rotation.eulerAngles.z;
 			return (new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0f) * intensity);
 		}
 	}

@@ -49,7 +49,7 @@ public abstract class Fire : Element
 		dead = false;
 		currentVelocity = startSpeed;
 		startAngle = transform.localRotation.eulerAngles.z;
-		r2D.velocity = new Vector2(Mathf.Cos(startAngle * 0.017453292f), Mathf.Sin(startAngle * 0.017453292f)) * currentVelocity;
+		r2D.velocity = new Vector2(Mathf.Cos(startAngle * Mathf.Deg2Rad), Mathf.Sin(startAngle * Mathf.Deg2Rad)) * currentVelocity;
 	}
 
 	protected virtual void Update()

@@ -35,7 +35,7 @@ public class HomingFire : Fire
 		Vector3 direction = (Player.instance.transform.position - transform.position).normalized;
 		float targetAngle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
 		angle = Mathf.MoveTowardsAngle(angle, targetAngle, Time.deltaTime * lerpRotation * lerp);
-		r2D.velocity = new Vector2(Mathf.Cos(angle * 0.017453292f), Mathf.Sin(angle * 0.017453292f)) * currentVelocity;
+		r2D.velocity = new Vector2(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad)) * currentVelocity;
 
 		Vector2 velocity = r2D.velocity.normalized;
 		transform.localRotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(velocity.y, velocity.x) * Mathf.Rad2Deg);

@@ -24,8 +24,8 @@ public class LevelButton : MonoBehaviour
 
 	private void Start()
 	{
-		outline.effectColor = levelColors[(level - 1) / 10];
-		text.text = (level - ((level - 1) / 10 * 10)).ToString(CultureInfo.InvariantCulture) + ".";
+		outline.effectColor = levelColors[(level - 1) / Save.LEVEL_COUNT_PER_WORLD];
+		text.text = (level - ((level - 1) / Save.LEVEL_COUNT_PER_WORLD * Save.LEVEL_COUNT_PER_WORLD)).ToString(CultureInfo.InvariantCulture) + ".";
 		availableStateImage.gameObject.SetActive(false);
 		otherStatesImage.gameObject.SetActive(true);
 		button = GetComponent<Button>();
@@ -79,7 +79,7 @@ public class LevelButton : MonoBehaviour
 		if (empty)
 		{
 			img.sprite = emptyMedalSprite;
-			img.color = levelColors[(level - 1) / 10];
+			img.color = levelColors[(level - 1) / Save.LEVEL_COUNT_PER_WORLD];
 		}
 		else
 		{
@@ -95,12 +95,12 @@ public class LevelButton : MonoBehaviour
 		if (medalCount == 0)
 		{
 			otherStatesImage.sprite = emptyLevelSprite;
-			otherStatesImage.color = levelColors[(level - 1) / 10];
+			otherStatesImage.color = levelColors[(level - 1) / Save.LEVEL_COUNT_PER_WORLD];
 
-			if (level % 10 == 0)
+			if (level % Save.LEVEL_COUNT_PER_WORLD == 0)
 			{
 				giftImage.gameObject.SetActive(true);
-				giftImage.color = levelColors[(level - 1) / 10];
+				giftImage.color = levelColors[(level - 1) / Save.LEVEL_COUNT_PER_WORLD];
 			}
 		}
 		else

@@ -86,7 +86,7 @@ public class Levels : MonoBehaviour
 
 		medalText.text = Save.instance.GetMedalCount() + "/" + Save.instance.GetNextRewardMedalCount();
 
-		if (Save.instance.GetMedalCount() == 120)
+		if (Save.instance.GetMedalCount() == Save.TOTAL_MEDAL)
 		{
 			allMedalsSprite.gameObject.SetActive(true);
 			giftSprite.gameObject.SetActive(false);

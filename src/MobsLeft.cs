@@ -78,7 +78,7 @@ public class MobsLeft : Resetable
 			return;
 		}
 		this.timer += Time.deltaTime;
-		if (this.timer <= 1f)
+		if (this.timer <= TIMEOUT)
 		{
 			return;
 		}
@@ -98,30 +98,30 @@ public class MobsLeft : Resetable
 		{
 			if (vector.x < 0f)
 			{
-				this.left.SetBool("Tween", true);
+				this.left.SetBool(TRIGGER, true);
 				return;
 			}
-			this.right.SetBool("Tween", true);
+			this.right.SetBool(TRIGGER, true);
 			return;
 		}
 		else
 		{
 			if (vector.y < 0f)
 			{
-				this.bottom.SetBool("Tween", true);
+				this.bottom.SetBool(TRIGGER, true);
 				return;
 			}
-			this.top.SetBool("Tween", true);
+			this.top.SetBool(TRIGGER, true);
 			return;
 		}
 	}
 
 	private void LateUpdate()
 	{
-		left.SetBool("Tween", false);
-		right.SetBool("Tween", false);
-		top.SetBool("Tween", false);
-		bottom.SetBool("Tween", false);
+		left.SetBool(TRIGGER, false);
+		right.SetBool(TRIGGER, false);
+		top.SetBool(TRIGGER, false);
+		bottom.SetBool(TRIGGER, false);
 	}
 
 	/// <summary>

@@ -219,8 +219,8 @@ public class Player : MonoBehaviour {
 
         col2D.enabled = false;
         r2D.isKinematic = true;
-        r2D.drag = PINBALL_RANGE;
-        maxSpeed = PINBALL_STRENGTH;
+        r2D.drag = 70.0f;
+        maxSpeed = 1000.0f;
         container.transform.localScale = Vector3.zero;
 
         foreach (var extraPosition in extraPositions)

@@ -199,7 +199,7 @@ public class Save
 			SetInfiniteLevelAvailable();
 			updated = true;
 		}
-		for (int i = 1; i * 10 <= GetLevelCompletedCount() && i < TOTAL_WORLD; i++)
+		for (int i = 1; i * LEVEL_COUNT_PER_WORLD <= GetLevelCompletedCount() && i < TOTAL_WORLD; i++)
 			if (!IsPlayerAvailable(i))
 			{
 				SetPlayerAvailable(i);
@@ -214,7 +214,7 @@ public class Save
 			AddAchievment("completeMedals90");
 		if (GetMedalCount() == TOTAL_MEDAL)
 			AddAchievment("completeMedals120");
-		for (int i = 1; i * 10 <= GetLevelCompletedCount() && i <= TOTAL_WORLD; i++)
+		for (int i = 1; i * LEVEL_COUNT_PER_WORLD <= GetLevelCompletedCount() && i <= TOTAL_WORLD; i++)
 		{
 			AddAchievment($"completeWorld{i}");
 			if (GetMedalCountForWorld(i) == MEDAL_COUNT_PER_WORLD)
@@ -492,12 +492,12 @@ public class Save
 		if (scoreUpdate)
 		{
 			data.infiniteLevelHighScore = score;
-			AddLevelToSubmitScore(0);
+			AddLevelToSubmitScore(INFINITE_LEVEL_ID);
 		}
 		if (timeUpdate)
 		{
 			data.infiniteLevelHighestWave = wave;
-			AddLevelToSubmitTime(0);
+			AddLevelToSubmitTime(INFINITE_LEVEL_ID);
 		}
 		if (scoreUpdate || timeUpdate)
 			SaveData();
@@ -571,7 +571,7 @@ public class Save
 	{
 		string illustrationPath = "Illustrations/";
 		int world = requiredMedalCount / MEDAL_COUNT_PER_WORLD;
-		int levelForWorld = (requiredMedalCount % MEDAL_COUNT_PER_WORLD) / LEVEL_COUNT_PER_WORLD;
+		int levelForWorld = (requiredMedalCount % MEDAL_COUNT_PER_WORLD) / MEDAL_COUNT_FOR_REWARD;
 
 		if (levelForWorld == 0)
 		{
@@ -616,7 +616,7 @@ public class Save
 
 	public int GetMedalCount() => data.medalCount;
 
-	public int GetNextRewardMedalCount() => Mathf.Min(GetMedalCount() / MEDAL_COUNT_FOR_REWARD * 10 + 10, TOTAL_MEDAL);
+	public int GetNextRewardMedalCount() => Mathf.Min(GetMedalCount() / MEDAL_COUNT_FOR_REWARD * MEDAL_COUNT_FOR_REWARD + MEDAL_COUNT_FOR_REWARD, TOTAL_MEDAL);
 
 	public void AddAchievment(string id) => AddAchievment(Achievments.GetByName(id));
 
