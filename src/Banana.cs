@@ -19,9 +19,9 @@ public class Banana : Resetable
 
 	private void LateUpdate()
 	{
-		Vector2 target = Banana.target;
+		Vector2 targetPosition = Banana.target;
 		Vector2 position = transform.position.To2D();
-		if (Vector2.Distance(position, target) < 5f)
+		if (Vector2.Distance(position, targetPosition) < 5f)
 		{
 			FMODUtils.Play(Sounds.uiBanana, false, transform);
 			Destroy(gameObject);
@@ -35,7 +35,7 @@ public class Banana : Resetable
 				speed = maxSpeed;
 			}
 			lerpSpeed += Time.deltaTime * 5f;
-			r2D.velocity = Vector2.Lerp(r2D.velocity, (target - position).normalized * speed, Time.deltaTime * lerpSpeed);
+			r2D.velocity = Vector2.Lerp(r2D.velocity, (targetPosition - position).normalized * speed, Time.deltaTime * lerpSpeed);
 		}
 	}
 

@@ -14,14 +14,14 @@ public static class Bounce {
 	}
 
 	private static IEnumerator Do(Transform tr, float intensity, float duration) {
-		var currentScale = tr.localScale;
+		var initialScale = tr.localScale;
 
-		var current = 0f;
+		var elapsed = 0f;
 		do {
-			tr.localScale = currentScale + Vector3.one * curve.Evaluate(current / duration) * intensity;
-			current += Time.deltaTime;
+			tr.localScale = initialScale + Vector3.one * curve.Evaluate(elapsed / duration) * intensity;
+			elapsed += Time.deltaTime;
 			yield return null;
-		} while(current < duration);
-		tr.localScale = currentScale;
+		} while(elapsed < duration);
+		tr.localScale = initialScale;
 	}
 }

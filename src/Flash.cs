@@ -16,12 +16,12 @@ public static class Flash {
 	private static IEnumerator InternalDo(Graphic graphic, float duration) {
 		var currentColor = graphic.color;
 
-		var current = 0f;
+		var elapsed = 0f;
 		do {
-			graphic.color = currentColor + (Color.white - currentColor) * curve.Evaluate(current / duration);
-			current += Time.deltaTime;
+			graphic.color = currentColor + (Color.white - currentColor) * curve.Evaluate(elapsed / duration);
+			elapsed += Time.deltaTime;
 			yield return null;
-		} while(current < duration);
+		} while(elapsed < duration);
 		graphic.color = currentColor;
 	}
 }

@@ -118,19 +118,19 @@ public abstract class FlyingMob : Mob
 		}
 		if (isProjectile)
 		{
-			Vector3 hpos = Shoot.instance.FirstPoint();
+			Vector3 ropePoint = Shoot.instance.FirstPoint();
 			if (SetProjectile())
 			{
 				if (Mathf.Approximately(r2D.velocity.x, 0.0f))
 					lookingRight = r2D.velocity.x < 0.0f;
 			}
-			Vector2 velocity = isConnected ? (hpos - transform.position).To2D().normalized : r2D.velocity.normalized;
-			Quaternion value = Quaternion.Euler(0.0f, 0.0f, Mathf.Atan2(velocity.y, velocity.x) * Mathf.Rad2Deg + (lookingRight ? 180.0f : 0.0f));
+			Vector2 velocity = isConnected ? (ropePoint - transform.position).To2D().normalized : r2D.velocity.normalized;
+			Quaternion targetRotation = Quaternion.Euler(0.0f, 0.0f, Mathf.Atan2(velocity.y, velocity.x) * Mathf.Rad2Deg + (lookingRight ? 180.0f : 0.0f));
 
 			if (isConnected)
-				transform.localRotation = value;
+				transform.localRotation = targetRotation;
 			else
-				transform.localRotation = Quaternion.Lerp(transform.localRotation, value, rotationLerpSpeed * Time.deltaTime);
+				transform.localRotation = Quaternion.Lerp(transform.localRotation, targetRotation, rotationLerpSpeed * Time.deltaTime);
 			return;
 		}
 

@@ -51,11 +51,11 @@ public class GameplayTweaker : MonoBehaviour
 
 	private void CreateWindow(int windowID)
 	{
-		var g = Physics2D.gravity;
-		var z = Player.instance.col2D.sharedMaterial;
-		var d = z.bounciness;
-		var e = z.friction;
-		var m = Player.instance.r2D.mass;
+		var gravity = Physics2D.gravity;
+		var material = Player.instance.col2D.sharedMaterial;
+		var bounciness = material.bounciness;
+		var friction = material.friction;
+		var mass = Player.instance.r2D.mass;
 
 		GUILayout.Space(5);
 		GUILayout.BeginHorizontal();
@@ -127,27 +127,27 @@ public class GameplayTweaker : MonoBehaviour
 		GUILayout.Space(5);
 		DisplayTitle("Player");
 		Display(ref Player.instance.maxSpeed, "Max speed", 150, toString: "n0");
-		Display(ref m, "Mass", 20, toString: "n1");
-		Player.instance.r2D.mass = m;
+		Display(ref mass, "Mass", 20, toString: "n1");
+		Player.instance.r2D.mass = mass;
 		GUI.changed = false;
-		Display(ref d, "Bounciness", 1, toString: "n1");
+		Display(ref bounciness, "Bounciness", 1, toString: "n1");
 		if (GUI.changed)
 		{
-			z.bounciness = d;
+			material.bounciness = bounciness;
 			Player.instance.col2D.enabled = false;
 			Player.instance.col2D.enabled = true;
 		}
 		GUI.changed = false;
-		Display(ref e, "Friction", 5, toString: "n1");
+		Display(ref friction, "Friction", 5, toString: "n1");
 		if (GUI.changed)
 		{
-			z.friction = e;
+			material.friction = friction;
 			Player.instance.col2D.enabled = false;
 			Player.instance.col2D.enabled = true;
 		}
 		GUI.changed = false;
-		Display(ref g.y, "Gravity", 0, "n0", -40);
-		if (GUI.changed) Physics2D.gravity = g;
+		Display(ref gravity.y, "Gravity", 0, "n0", -40);
+		if (GUI.changed) Physics2D.gravity = gravity;
 		GUILayout.Space(5);
 		Player.instance.invincible = GUILayout.Toggle(Player.instance.invincible, Player.instance.invincible ? "Player is invincible" : "Player is not invincible", GUI.skin.button);
 		DisplayTitle("Camera (not saved)");
@@ -215,14 +215,14 @@ public class GameplayTweaker : MonoBehaviour
 			Player.instance.maxSpeed = PlayerPrefs.GetFloat(prefix + "Player.instance.maxSpeed");
 			Player.instance.invincible = PlayerPrefs.GetInt(prefix + "Player.instance.invicible") == 1;
 			Player.instance.r2D.mass = PlayerPrefs.GetFloat(prefix + "Player.instance.rigidbody2D.mass");
-			var z = Player.instance.col2D.sharedMaterial;
-			z.bounciness = PlayerPrefs.GetFloat(prefix + "Player.instance.collider2D.sharedMaterial.bounciness");
-			z.friction = PlayerPrefs.GetFloat(prefix + "Player.instance.collider2D.sharedMaterial.friction");
+			var material = Player.instance.col2D.sharedMaterial;
+			material.bounciness = PlayerPrefs.GetFloat(prefix + "Player.instance.collider2D.sharedMaterial.bounciness");
+			material.friction = PlayerPrefs.GetFloat(prefix + "Player.instance.collider2D.sharedMaterial.friction");
 			Player.instance.col2D.enabled = false;
 			Player.instance.col2D.enabled = true;
-			var g = Physics2D.gravity;
-			g.y = PlayerPrefs.GetFloat(prefix + "Physics2D.gravity.y");
-			Physics2D.gravity = g;
+			var gravity = Physics2D.gravity;
+			gravity.y = PlayerPrefs.GetFloat(prefix + "Physics2D.gravity.y");
+			Physics2D.gravity = gravity;
 			Camera2D.instance.minZoom = PlayerPrefs.GetFloat(prefix + "Camera2D.instance.minZoom");
 			Camera2D.instance.maxZoom = PlayerPrefs.GetFloat(prefix + "Camera2D.instance.maxZoom");
 			Camera2D.instance.sizeSmoothTime = PlayerPrefs.GetFloat(prefix + "Camera2D.instance.sizeSmoothTime");

@@ -170,8 +170,8 @@ public class InfiniteScreen : MonoBehaviour
 			List<IScore> list = scores.ToList();
 			if (playerScore != null)
 			{
-				int playerIndex4 = list.FindIndex(s => s.userID.Equals(Social.localUser.id));
-				if (playerIndex4 == -1)
+				int playerEntryIndex = list.FindIndex(s => s.userID.Equals(Social.localUser.id));
+				if (playerEntryIndex == -1)
 				{
 					list.Add(playerScore);
 				}

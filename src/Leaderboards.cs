@@ -178,6 +178,6 @@ public class Leaderboards
 
 	public static string GetByName(string name)
     {
-		return list.First(achievment => achievment.name.Equals(name)).androidId;
+		return list.First(leaderboard => leaderboard.name.Equals(name)).androidId;
     }
 }

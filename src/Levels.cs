@@ -120,13 +120,13 @@ public class Levels : MonoBehaviour
 			{
 				levelButton.transform.localScale *= 0.8f;
 			}
-			foreach (GridLayoutGroup levelButton in content.GetComponentsInChildren<GridLayoutGroup>())
+			foreach (GridLayoutGroup grid in content.GetComponentsInChildren<GridLayoutGroup>())
 			{
-				levelButton.cellSize *= 0.8f;
+				grid.cellSize *= 0.8f;
 			}
 
-			InfiniteScreen inf = world5.gameObject.GetComponentInChildren<InfiniteScreen>();
-			inf.transform.localScale *= 0.8f;
+			InfiniteScreen infiniteScreen = world5.gameObject.GetComponentInChildren<InfiniteScreen>();
+			infiniteScreen.transform.localScale *= 0.8f;
 		}
 
 		button1.onClick.AddListener(() => GoTo(1));
@@ -306,18 +306,18 @@ public class Levels : MonoBehaviour
 		world5.gameObject.SetActive(availableWorlds > 4 && !Mathf.Approximately(ratio5, 0));
 	}
 
-	private static void SetPosition(RectTransform img, float ratio, float tween, Vector3 basePosition, bool reverse = false)
+	private static void SetPosition(RectTransform decor, float ratio, float tween, Vector3 basePosition, bool reverse = false)
 	{
 		ratio = 1 - ratio;
 
 		if (Mathf.Approximately(ratio, 1))
 		{
-			img.gameObject.SetActive(false);
+			decor.gameObject.SetActive(false);
 		}
 		else
 		{
-			img.gameObject.SetActive(true);
-			img.transform.localPosition = (reverse) ? basePosition - Vector3.up * ratio * img.rect.height * tween : basePosition + Vector3.up * ratio * img.rect.height * tween;
+			decor.gameObject.SetActive(true);
+			decor.transform.localPosition = (reverse) ? basePosition - Vector3.up * ratio * decor.rect.height * tween : basePosition + Vector3.up * ratio * decor.rect.height * tween;
 		}
 	}
 

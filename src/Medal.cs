@@ -12,7 +12,7 @@ public class Medal : Resetable
 
 	public IEnumerator Execute(Transform target)
 	{
-		float current = 0.0f;
+		float elapsed = 0.0f;
 
 		Vector2 from = transform.transform.position.To2D();
 		Vector2 to = target.transform.position.To2D();
@@ -25,8 +25,8 @@ public class Medal : Resetable
 			transform.rotation = Quaternion.Euler(0.0f, 0.0f, rotationCurve.Evaluate(ratio) * rotationStrength);
 			transform.localScale = Vector3.one * scaleCurve.Evaluate(ratio);
 
-			current += Time.deltaTime;
-			ratio = current / duration;
+			elapsed += Time.deltaTime;
+			ratio = elapsed / duration;
 
 			yield return null;
 		}

@@ -43,10 +43,10 @@ public class MobsLeft : Resetable
 		// right, the right group to the left.
 		if (IPhoneX.isPresent)
 		{
-			RectTransform component = left.transform.parent.GetComponent<RectTransform>();
-			component.anchoredPosition = new Vector2(component.anchoredPosition.x + 120f, component.anchoredPosition.y);
-			component = right.transform.parent.GetComponent<RectTransform>();
-			component.anchoredPosition = new Vector2(component.anchoredPosition.x - 120f, component.anchoredPosition.y);
+			RectTransform arrowGroup = left.transform.parent.GetComponent<RectTransform>();
+			arrowGroup.anchoredPosition = new Vector2(arrowGroup.anchoredPosition.x + 120f, arrowGroup.anchoredPosition.y);
+			arrowGroup = right.transform.parent.GetComponent<RectTransform>();
+			arrowGroup.anchoredPosition = new Vector2(arrowGroup.anchoredPosition.x - 120f, arrowGroup.anchoredPosition.y);
 		}
 	}
 
@@ -54,18 +54,18 @@ public class MobsLeft : Resetable
 	{
 		int hiddenCount = 0;
 		IList<Mob> currentMobs = GameState.instance.currentMobs;
-		Player instance = Player.instance;
+		Player player = Player.instance;
 		Mob mob = null;
-		float num = float.PositiveInfinity;
+		float nearestDistance = float.PositiveInfinity;
 		foreach (Mob current in currentMobs)
 		{
 			if (!current.visible)
 			{
 				hiddenCount++;
-				float magnitude = (instance.transform.position - current.transform.position).To2D().magnitude;
-				if (magnitude < num)
+				float distance = (player.transform.position - current.transform.position).To2D().magnitude;
+				if (distance < nearestDistance)
 				{
-					num = magnitude;
+					nearestDistance = distance;
 					mob = current;
 				}
 			}
@@ -85,18 +85,18 @@ public class MobsLeft : Resetable
 		// Viewport coordinates are 0 to 1 inside the view. Values above 1 keep only the overshoot,
 		// and in-view values become 0. For example, (1.3, 0.5) becomes (0.3, 0) and picks right.
 		// (-0.2, 1.6) becomes (-0.2, 0.6) and picks top, since 0.6 > 0.2.
-		Vector2 vector = Camera2D.instance.cam.WorldToViewportPoint(mob.transform.position).To2D();
-		if (vector.x > 0f)
+		Vector2 viewportPosition = Camera2D.instance.cam.WorldToViewportPoint(mob.transform.position).To2D();
+		if (viewportPosition.x > 0f)
 		{
-			vector.x = Mathf.Max(0f, vector.x - 1f);
+			viewportPosition.x = Mathf.Max(0f, viewportPosition.x - 1f);
 		}
-		if (vector.y > 0f)
+		if (viewportPosition.y > 0f)
 		{
-			vector.y = Mathf.Max(0f, vector.y - 1f);
+			viewportPosition.y = Mathf.Max(0f, viewportPosition.y - 1f);
 		}
-		if (Mathf.Abs(vector.x) > Mathf.Abs(vector.y))
+		if (Mathf.Abs(viewportPosition.x) > Mathf.Abs(viewportPosition.y))
 		{
-			if (vector.x < 0f)
+			if (viewportPosition.x < 0f)
 			{
 				this.left.SetBool(TRIGGER, true);
 				return;
@@ -106,7 +106,7 @@ public class MobsLeft : Resetable
 		}
 		else
 		{
-			if (vector.y < 0f)
+			if (viewportPosition.y < 0f)
 			{
 				this.bottom.SetBool(TRIGGER, true);
 				return;

@@ -83,8 +83,8 @@ public class NewReward : MonoBehaviour
 		{
 			// The "player" parameter is 4 for the last unlock, else 3 for "qt", 2 for "pt" and 1
 			// otherwise. The checks run in that order, so a name with both "qt" and "pt" gives 3.
-			float scale = (!last) ? ((!newReward.Contains("qt")) ? ((!newReward.Contains("pt")) ? 1f : 2f) : 3f) : 4f;
-			FMODUtils.Play(Sounds.musicJingleNewWorld, false, "player", scale, null);
+			float player = (!last) ? ((!newReward.Contains("qt")) ? ((!newReward.Contains("pt")) ? 1f : 2f) : 3f) : 4f;
+			FMODUtils.Play(Sounds.musicJingleNewWorld, false, "player", player, null);
 		}
 		else
 		{

@@ -10,9 +10,9 @@ public class ParableFire : Fire
 
 	protected override void InternalUpdate()
 	{
-		Vector2 velocity = r2D.velocity.normalized;
-		transform.localRotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(velocity.y, velocity.x) * Mathf.Rad2Deg);
-		r2D.velocity = velocity * currentVelocity;
+		Vector2 direction = r2D.velocity.normalized;
+		transform.localRotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg);
+		r2D.velocity = direction * currentVelocity;
 	}
 
 	public override void ApplyShockwave(Vector2 force)

@@ -100,24 +100,24 @@ public class Pause : Resetable
 		// buttons move 120 units left.
 		if (IPhoneX.isPresent)
 		{
-			RectTransform component = pauseButton.GetComponent<RectTransform>();
-			component.anchoredPosition = new Vector2(component.anchoredPosition.x + 120f, component.anchoredPosition.y);
-			component = levelNameText.GetComponent<RectTransform>();
-			component.anchoredPosition = new Vector2(component.anchoredPosition.x + 120f, component.anchoredPosition.y);
-			component = objectives.GetComponent<RectTransform>();
-			component.anchoredPosition = new Vector2(component.anchoredPosition.x + 120f, component.anchoredPosition.y);
-			component = backButton.GetComponent<RectTransform>();
-			component.anchoredPosition = new Vector2(component.anchoredPosition.x - 120f, component.anchoredPosition.y);
-			component = retryButton.GetComponent<RectTransform>();
-			component.anchoredPosition = new Vector2(component.anchoredPosition.x - 120f, component.anchoredPosition.y);
-			component = levelsButton.GetComponent<RectTransform>();
-			component.anchoredPosition = new Vector2(component.anchoredPosition.x - 120f, component.anchoredPosition.y);
-			component = musicButton.GetComponent<RectTransform>();
-			component.anchoredPosition = new Vector2(component.anchoredPosition.x - 120f, component.anchoredPosition.y);
-			component = sfxButton.GetComponent<RectTransform>();
-			component.anchoredPosition = new Vector2(component.anchoredPosition.x - 120f, component.anchoredPosition.y);
-			component = gameCenterButton.GetComponent<RectTransform>();
-			component.anchoredPosition = new Vector2(component.anchoredPosition.x - 120f, component.anchoredPosition.y);
+			RectTransform rectTransform = pauseButton.GetComponent<RectTransform>();
+			rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x + 120f, rectTransform.anchoredPosition.y);
+			rectTransform = levelNameText.GetComponent<RectTransform>();
+			rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x + 120f, rectTransform.anchoredPosition.y);
+			rectTransform = objectives.GetComponent<RectTransform>();
+			rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x + 120f, rectTransform.anchoredPosition.y);
+			rectTransform = backButton.GetComponent<RectTransform>();
+			rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x - 120f, rectTransform.anchoredPosition.y);
+			rectTransform = retryButton.GetComponent<RectTransform>();
+			rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x - 120f, rectTransform.anchoredPosition.y);
+			rectTransform = levelsButton.GetComponent<RectTransform>();
+			rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x - 120f, rectTransform.anchoredPosition.y);
+			rectTransform = musicButton.GetComponent<RectTransform>();
+			rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x - 120f, rectTransform.anchoredPosition.y);
+			rectTransform = sfxButton.GetComponent<RectTransform>();
+			rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x - 120f, rectTransform.anchoredPosition.y);
+			rectTransform = gameCenterButton.GetComponent<RectTransform>();
+			rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x - 120f, rectTransform.anchoredPosition.y);
 		}
 	}
 
@@ -217,12 +217,12 @@ public class Pause : Resetable
 
 	private void UpdatePause()
 	{
-		bool a = silencePause || visualPause;
+		bool pauseRequested = silencePause || visualPause;
 		// Acting only on a change matters. Otherwise a second pause request would overwrite the
 		// saved time scale with zero.
-		if (paused != a)
+		if (paused != pauseRequested)
 		{
-			paused = a;
+			paused = pauseRequested;
 			if (paused)
 			{
 				// The value is read from Time.timeScale and written back through

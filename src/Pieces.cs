@@ -43,9 +43,9 @@ public class Pieces : Resetable
 	{
 		bool visible = true;
 		int count = 0;
-		foreach (float blink in blinks)
+		foreach (float delay in blinks)
 		{
-			yield return new WaitForSeconds(blink);
+			yield return new WaitForSeconds(delay);
 
 			visible = !visible;
 			count++;

@@ -308,16 +308,16 @@ public class Player : MonoBehaviour {
         var h = cam.orthographicSize * 0.95f;
         var minDist = Mathf.Min(cam.orthographicSize * 1.6f, Mathf.Max(w, h));
 
-        Vector2 temp;
+        Vector2 position;
 
         do {
-            temp = new Vector2(
+            position = new Vector2(
                 cam.transform.position.x + Random.Range(-w, w),
                 cam.transform.position.y + Random.Range(-h, h)
             );
-        } while (awayFrom != null && Vector2.Distance(temp, awayFrom.Value) < minDist);
+        } while (awayFrom != null && Vector2.Distance(position, awayFrom.Value) < minDist);
 
-        return temp;
+        return position;
     }
 
 	private IEnumerator Paintball()
@@ -973,8 +973,8 @@ public class Player : MonoBehaviour {
         container.transform.localScale = Vector3.one;
         container.transform.localPosition = currentContainerPosition;
 
-        var pm = col2D.sharedMaterial;
-        col2D.sharedMaterial = pm;
+        var physicsMaterial = col2D.sharedMaterial;
+        col2D.sharedMaterial = physicsMaterial;
 
         Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Mob"), LayerMask.NameToLayer("Player"), false);
         Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Projectile"), LayerMask.NameToLayer("Player"), false);

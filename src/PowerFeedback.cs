@@ -62,8 +62,8 @@ public class PowerFeedback : Resetable
 		base.gameObject.SetActive(false);
 		if (IPhoneX.isPresent)
 		{
-			RectTransform component = base.GetComponent<RectTransform>();
-			component.anchoredPosition = new Vector2(component.anchoredPosition.x - 120f, component.anchoredPosition.y);
+			RectTransform rectTransform = base.GetComponent<RectTransform>();
+			rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x - 120f, rectTransform.anchoredPosition.y);
 		}
 	}
 
@@ -126,16 +126,16 @@ public class PowerFeedback : Resetable
 			// Availability is sampled before and after adding charge, so the ready effects fire
 			// only on the crossing frame. For example, with a cooldown of 5, the charge going from
 			// 4.99 to 5.01 fires them once.
-			bool available = this.available;
+			bool wasAvailable = this.available;
 			if (!Player.instance.powerRunning && !Player.instance.IsDead() && !Player.instance.endWaveInvincible)
 			{
 				this.currentCd += ((!this.runningTuto) ? Time.deltaTime : Time.unscaledDeltaTime);
 			}
-			bool available2 = this.available;
+			bool nowAvailable = this.available;
 			// While reloading, the fill is charge over cooldown, clamped to 0..1, so 2.5 of 5
 			// gives 0.5. Once ready, the fill stays full.
 			this.image.fillAmount = ((!this.reloading) ? 1f : Mathf.Clamp01(this.currentCd / this.cooldown));
-			if (!available && available2)
+			if (!wasAvailable && nowAvailable)
 			{
 				this.reloading = false;
 				if (!this.runningTuto)

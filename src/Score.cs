@@ -94,11 +94,11 @@ public class Score : Resetable {
             timer += Time.deltaTime;
         }
 
-        float pos = Mathf.Clamp01(timer / 7.5f);
+        float progress = Mathf.Clamp01(timer / 7.5f);
 
         Vector2 sizeDelta = comboMask.rectTransform.sizeDelta;
         sizeDelta.x = comboFront.preferredWidth;
-        sizeDelta.y = pos * comboInitialheight;
+        sizeDelta.y = progress * comboInitialheight;
         comboMask.rectTransform.sizeDelta = sizeDelta;
 
         float blink = timer - 7.5f + blinkDuration;
@@ -181,11 +181,11 @@ public class Score : Resetable {
             Vector3 pos = current.transform.position;
             pos.x += Random.Range(-current.preferredWidth * 0.5f, current.preferredWidth * 0.5f);
 
-            Banana b = Instantiate(bananaPrefab, pos, Quaternion.Euler(0f, 0f, angle));
-            b.Init(new Vector2(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad)), bananaValue + remainder);
-            b.GetComponent<RectTransform>().SetParent(transform);
-            b.transform.localScale = Vector3.one;
-            b.transform.SetAsFirstSibling();
+            Banana banana = Instantiate(bananaPrefab, pos, Quaternion.Euler(0f, 0f, angle));
+            banana.Init(new Vector2(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad)), bananaValue + remainder);
+            banana.GetComponent<RectTransform>().SetParent(transform);
+            banana.transform.localScale = Vector3.one;
+            banana.transform.SetAsFirstSibling();
 
             remainder = 0;
         }
@@ -205,8 +205,8 @@ public class Score : Resetable {
         comboBack.color = Color.white;
 
         Banana[] bananas = GetComponentsInChildren<Banana>();
-        foreach (Banana b in bananas) {
-            b.Reset();
+        foreach (Banana banana in bananas) {
+            banana.Reset();
         }
         gameObject.SetActive(false);
     }

@@ -340,11 +340,11 @@ public class Shoot : MonoBehaviour {
 
     float GetTotalDistance() {
         IList<Vector3> points = GetAllPoints();
-        float d = 0f;
+        float totalDistance = 0f;
         for (int i = 1; i < points.Count; i++) {
-            d += (points[i] - points[i - 1]).To2D().magnitude;
+            totalDistance += (points[i] - points[i - 1]).To2D().magnitude;
         }
-        return d;
+        return totalDistance;
     }
 
     IList<Vector3> GetAllPoints() {

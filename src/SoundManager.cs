@@ -65,12 +65,12 @@ public class SoundManager : MonoBehaviour {
 		if(!fmodEvent.isValid())
 			return false;
 
-		PLAYBACK_STATE pbs;
-		fmodEvent.getPlaybackState(out pbs);
+		PLAYBACK_STATE playbackState;
+		fmodEvent.getPlaybackState(out playbackState);
 
-		return (pbs == PLAYBACK_STATE.PLAYING
-			|| pbs == PLAYBACK_STATE.STARTING
-			|| pbs == PLAYBACK_STATE.SUSTAINING);
+		return (playbackState == PLAYBACK_STATE.PLAYING
+			|| playbackState == PLAYBACK_STATE.STARTING
+			|| playbackState == PLAYBACK_STATE.SUSTAINING);
 	}
 
 	public void SetUiMix(bool ui) {

@@ -127,19 +127,19 @@ public abstract class TargetingMob : Mob {
             OnFiring(playerDelta);
 
         } else {
-            var doesApproach = true;
+            var canFire = true;
 
             if (cooldownTimer > 0) {
-                doesApproach = false;
+                canFire = false;
             } else if (!vision.Contains(Player.instance.transform.position)) {
-                doesApproach = false;
+                canFire = false;
             } else if (!Camera2D.instance.IsVisible(transform)) {
-                doesApproach = false;
+                canFire = false;
             } else if (Physics2D.Raycast(transform.position, playerDelta.normalized, playerDelta.magnitude, 1 << LayerMask.NameToLayer("Map")).transform != null) {
-                doesApproach = false;
+                canFire = false;
             }
 
-            if (doesApproach) {
+            if (canFire) {
                 firing = true;
             } else {
                 firing = false;
@@ -147,8 +147,8 @@ public abstract class TargetingMob : Mob {
                 Vector3 targetPosition = Player.instance.transform.position
                     + (Vector3.right * (lookingRight ? -1 : 1) * (deltaPosition.x + offsetPlayerPosition.x))
                     + (Vector3.up * (deltaPosition.y + offsetPlayerPosition.y));
-                Vector3 delta = targetPosition - transform.position;
-                Vector3 targetVelocity = delta.normalized * speed;
+                Vector3 toTarget = targetPosition - transform.position;
+                Vector3 targetVelocity = toTarget.normalized * speed;
                 r2D.velocity = Vector2.MoveTowards(r2D.velocity, targetVelocity, Time.deltaTime * lerpSpeed);
             }
         }

@@ -29,13 +29,13 @@ public class TextAlign : MonoBehaviour
 
 	private void Update()
 	{
-		float num = this.text.preferredWidth - this.initialTextWidth;
-		Vector2 a = this.initialPosition;
+		float widthChange = this.text.preferredWidth - this.initialTextWidth;
+		Vector2 position = this.initialPosition;
 		// Center never moves. Right moves left by half the growth, and Left moves right. For
 		// example, if the text grows 40 units wide, Right ends at initial x minus 20 and Left at
 		// plus 20.
-		a.x = this.initialPosition.x - num * 0.5f * ((this.value != TextAlignment.Center) ? ((this.value != TextAlignment.Right) ? -1f : 1f) : 0f);
-		this.rectTransform.anchoredPosition = a;
+		position.x = this.initialPosition.x - widthChange * 0.5f * ((this.value != TextAlignment.Center) ? ((this.value != TextAlignment.Right) ? -1f : 1f) : 0f);
+		this.rectTransform.anchoredPosition = position;
 	}
 
 	/// <summary>

@@ -123,15 +123,15 @@ public class Tutorial : Resetable
         yield return Wait(1f);
 
         target.SetActive(true);
-        Vector3 banana = GameState.instance.currentMobs[0].transform.position;
-        target.transform.position = RectTransformUtility.WorldToScreenPoint(Camera2D.instance.cam, banana);
+        Vector3 bananaPosition = GameState.instance.currentMobs[0].transform.position;
+        target.transform.position = RectTransformUtility.WorldToScreenPoint(Camera2D.instance.cam, bananaPosition);
         m_waitingPlayerLp = FMODUtils.Play(Sounds.uiTutoWaitingPlayer, false, target.transform);
         while (!clicked) yield return null;
         m_waitingPlayerLp.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
 
         SoundManager.instance.SetLastPunchMix(false);
 
-        Player.instance.StartHook(banana);
+        Player.instance.StartHook(bananaPosition);
 
         KingTongueMain.ResetTimeScale();
         target.SetActive(false);

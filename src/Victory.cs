@@ -604,12 +604,12 @@ public class Victory : Resetable {
 
     IEnumerator DoBlink(GlobalAlpha globalAlpha, float intensity, float duration) {
         float currentAlpha = globalAlpha.alpha;
-        float current = 0;
+        float elapsed = 0;
         do {
-            globalAlpha.Apply(currentAlpha + curve.Evaluate(current / duration) * intensity);
-            current += Time.deltaTime;
+            globalAlpha.Apply(currentAlpha + curve.Evaluate(elapsed / duration) * intensity);
+            elapsed += Time.deltaTime;
             yield return null;
-        } while (current < duration);
+        } while (elapsed < duration);
         globalAlpha.Apply(currentAlpha);
     }
 

@@ -94,11 +94,11 @@ public abstract class WalkingMob : Mob
     {
         get
         {
-            var angle = Mathf.Abs(Player.instance.transform.position.x - transform.position.x);
-            var offset = Mathf.Max(Mathf.Abs(lineOfSight.x), Mathf.Abs(lineOfSight.x + lineOfSight.width));
-            var result = firingAngleMin + Mathf.Clamp01(angle / offset) * (firingAngleMax - firingAngleMin);
+            var horizontalDistance = Mathf.Abs(Player.instance.transform.position.x - transform.position.x);
+            var sightRange = Mathf.Max(Mathf.Abs(lineOfSight.x), Mathf.Abs(lineOfSight.x + lineOfSight.width));
+            var angle = firingAngleMin + Mathf.Clamp01(horizontalDistance / sightRange) * (firingAngleMax - firingAngleMin);
 
-            return (lookingRight ? result : 180f - result) * Mathf.Deg2Rad;
+            return (lookingRight ? angle : 180f - angle) * Mathf.Deg2Rad;
         }
     }
 
@@ -139,14 +139,14 @@ public abstract class WalkingMob : Mob
         }
 
         if (isProjectile) {
-            var bulletPos = Shoot.instance.FirstPoint();
-            var direction = isConnected ? (bulletPos - transform.position).To2D().normalized : r2D.velocity.normalized;
-            var quaternion = Quaternion.Euler(0f, 0f, Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg + (lookingRight ? 180f : 0f));
+            var ropePoint = Shoot.instance.FirstPoint();
+            var direction = isConnected ? (ropePoint - transform.position).To2D().normalized : r2D.velocity.normalized;
+            var targetRotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg + (lookingRight ? 180f : 0f));
 
             if (isConnected)
-                transform.localRotation = quaternion;
+                transform.localRotation = targetRotation;
             else
-                transform.localRotation = Quaternion.Lerp(transform.localRotation, quaternion, rotationLerpSpeed * Time.deltaTime);
+                transform.localRotation = Quaternion.Lerp(transform.localRotation, targetRotation, rotationLerpSpeed * Time.deltaTime);
         }
         else {
             var movingY = isMovingY;
